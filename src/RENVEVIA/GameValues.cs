@@ -1,0 +1,18 @@
+using UnityEngine;
+using DG.Tweening;
+
+namespace RENVEVIA
+{
+    public class GameValues
+    {
+        public float animationTime                         = 1.0f;
+
+        public const int smallVisions                      = 15;
+        public const int normalVisions                     = 50;
+        public const int bigVisions                        = 120;
+        /// <summary>
+        /// Equal to int.MaxValue, the largest count an int can hold.
+        /// </summary>
+        public const int unlimitedVisions                  = 2147483647;
+    }
+}

@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using System;
+using UnityEngine;
+using Firebase.RemoteConfig;
+
+namespace RENVEVIA
+{
+	public class ServerValues
+	{
+		public int AdsMinSeconds { get; private set; } = 140;
+
+		public string AppWantedVerion { get; private set; }
+
+		public int ServerConfigVersion { get; private set; }
+
+		public void Init(string appVersion)
+		{
+			AppWantedVerion = appVersion;
+			SetDefaults();
+			FetchAsyncFromServer();
+		}
+
+		// Start a fetch request.
+		void FetchAsyncFromServer()
+		{
+			Task fetchTask = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
+			fetchTask.ContinueWith( (task) => {
+				if (task.IsCanceled || task.IsFaulted)
+				{ 
+					return;
+				}
+					
+				RefreshValues();
+			});
+		}
+
+		string GetPlatformSuffix()
+		{
+			string platform = string.Empty;
+			switch (Application.platform)
+			{
+				case RuntimePlatform.Android:
+						platform = "_android";
+					break;
+
+				case RuntimePlatform.IPhonePlayer:
+						platform = "_ios";
+					break;
+			}
+
+			return platform;
+		}
+
+		void SetDefaults()
+		{
+			Dictionary<string, object> defaults = new Dictionary<string, object>();
+
+			string platform = GetPlatformSuffix();
+
+			defaults.Add("AppWantedVerion", AppWantedVerion);
+			defaults.Add("ServerConfigVersion", ServerConfigVersion);
+			defaults.Add("AdsMinSeconds", AdsMinSeconds);
+
+			FirebaseRemoteConfig.SetDefaults(defaults);
+		}
+
+		void RefreshValues()
+		{
+			FirebaseRemoteConfig.ActivateFetched();
+			ConfigInfo info = FirebaseRemoteConfig.Info;
+
+			string platform = GetPlatformSuffix();
+			AppWantedVerion = FirebaseRemoteConfig.GetValue("AppWantedVerion").StringValue;
+			ServerConfigVersion = (int)FirebaseRemoteConfig.GetValue("ServerConfigVersion").LongValue;
+			AdsMinSeconds = (int)FirebaseRemoteConfig.GetValue("AdsMinSeconds").LongValue;
+		}
+	}
+}
