@@ -84,6 +84,8 @@ namespace RENVEVIA
 					{
 						ConfigImages targetConfigImage = GetGenericImages(PlayModes[iMode].Images[iImgNum].Name);
 						PlayModes[iMode].Images[iImgNum] = (ConfigImages)targetConfigImage.Clone(PlayModes[iMode]);
+						// The shared set has no material of its own: it takes the mode's.
+						PlayModes[iMode].Images[iImgNum].SetMaterial(PlayModes[iMode].MaterialName);
 					}
 				}
 				// Levels are rebuilt after the shared pictures are swapped in, and before saved

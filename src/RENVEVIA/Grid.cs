@@ -11,7 +11,9 @@ namespace RENVEVIA
         public enum GridMode
         {
             clear,
-            moveHorizontalRight
+            moveHorizontalRight,
+            none,
+            after
         }
 
         public enum GridType
@@ -397,10 +399,10 @@ namespace RENVEVIA
                         switch (showMode)
                         {
                             // The delay grows across the image. Positions go from -hX to +hX, so
-                            // this value ranges from -1 to 0, and the 0.01 added below is the
-                            // smallest delay.
-                            case ShowMode.alphaFromLeft: delay = (shapes[i].transform.localPosition.x - hX) / GameController.ImageSizeX; break;
-                            case ShowMode.alphaFromBottom: delay = (shapes[i].transform.localPosition.y - hY) / GameController.ImageSizeY; break;
+                            // this value ranges from 0 at the left (bottom) edge to 1 at the
+                            // right (top) one, and the 0.01 added below is the smallest delay.
+                            case ShowMode.alphaFromLeft: delay = (shapes[i].transform.localPosition.x + hX) / GameController.ImageSizeX; break;
+                            case ShowMode.alphaFromBottom: delay = (shapes[i].transform.localPosition.y + hY) / GameController.ImageSizeY; break;
                             // Squared distance from the lower-left corner over twice the squared
                             // half diagonal gives 0 at that corner and 2 at the far corner.
                             case ShowMode.alphaFromBottomLeft: delay = (shapes[i].transform.localPosition - bottomLeftPoint).sqrMagnitude / (2 * halfLengthSqr); break;
@@ -422,9 +424,10 @@ namespace RENVEVIA
                         shapes[i].gameObject.SetActive(true);
                     }
                     transform.localScale = Vector3.zero;
-                    transform.DOScale(Vector3.one, animTime).SetDelay(configGrid.StartScaleDelay).SetEase(Ease.OutBounce);
+                    transform.DOScale(Vector3.one, animTime).SetDelay(configGrid.StartScaleDelay).SetEase(Ease.OutBounce).OnComplete(doneCallback);
                     break;
                 case (ShowMode.scaleShapes):
+                    var sequence3 = DOTween.Sequence();
                     var sMax = float.NegativeInfinity;
                     for (int i = 0; i < shapes.Count; i++)
                     {
@@ -444,11 +447,13 @@ namespace RENVEVIA
                         shapes[i].transform.localScale = Vector3.zero;
                         shapes[i].gameObject.SetActive(true);
 
-                        shapes[i].transform.DOScale(Vector3.one, animTime * scale)
-                            .SetDelay(configGrid.StartScaleDelay);
+                        sequence3.Insert(0, shapes[i].transform.DOScale(Vector3.one, animTime * scale)
+                            .SetDelay(configGrid.StartScaleDelay));
                     }
+                    sequence3.OnComplete(doneCallback);
                     break;
                 case ShowMode.scaleShapesAndMove:
+                    var sequence4 = DOTween.Sequence();
                     var sMax2 = float.NegativeInfinity;
                     for (int i = 0; i < shapes.Count; i++)
                     {
@@ -472,14 +477,20 @@ namespace RENVEVIA
                         seq.Append(shapes[i].transform.DOScale(Vector3.one, animTime2).SetEase(Ease.OutBack));
                         seq.Join(shapes[i].transform.DOMove(pos, animTime2, false));
                         seq.SetDelay(configGrid.StartScaleDelay);
+                        sequence4.Insert(0, seq);
                     }
+                    sequence4.OnComplete(doneCallback);
                     break;
                 case (ShowMode.hidden):
+                    // Nothing is shown yet: ActivateGrid shows the shapes when play starts.
+                    SetShapeToPosition(toValue);
+                    doneCallback?.Invoke();
                     break;
                 case (ShowMode.fallRandom):
                 case (ShowMode.toCenter):
                 case (ShowMode.toCenter2):
                 case (ShowMode.toCenter3):
+                    var sequence5 = DOTween.Sequence();
                     for (int i = 0; i < shapes.Count; i++)
                     {
                         var targetPos = mat.MultiplyPoint(shapes[i].StartLocalPosition);
@@ -508,34 +519,39 @@ namespace RENVEVIA
                         }
 
                         shapes[i].transform.localPosition = startPos;
-                        shapes[i].transform.DOMove(targetPos, animTime).SetDelay(configGrid.StartScaleDelay + delay);
+                        sequence5.Insert(0, shapes[i].transform.DOMove(targetPos, animTime).SetDelay(configGrid.StartScaleDelay + delay));
                         shapes[i].gameObject.SetActive(true);
                     }
+                    sequence5.OnComplete(doneCallback);
                     break;
                 case (ShowMode.pathAlpha):
                     // Splits one second across the path, e.g. 50 shapes give 0.02 s each, one
                     // after another in path order.
+                    var sequence6 = DOTween.Sequence();
                     var pathAlpha = animTime / orderList.Count;
                     for (int i = 0; i < orderList.Count; i++)
                     {
                         var item = shapes[orderList[i]];
                         item.transform.localPosition = mat.MultiplyPoint(item.StartLocalPosition);
                         item.SetAlpha(0);
-                        item.AnimateAlpha(0, 1, pathAlpha, configGrid.StartScaleDelay + i * pathAlpha);
+                        sequence6.Insert(0, item.AnimateAlpha(0, 1, pathAlpha, configGrid.StartScaleDelay + i * pathAlpha));
                         item.gameObject.SetActive(true);
                     }
+                    sequence6.OnComplete(doneCallback);
                     break;
                 case (ShowMode.pathScale):
+                    var sequence7 = DOTween.Sequence();
                     var pathScale = animTime / orderList.Count;
                     for (int i = 0; i < orderList.Count; i++)
                     {
                         var item = shapes[orderList[i]];
                         item.transform.localPosition = mat.MultiplyPoint(item.StartLocalPosition);
                         item.transform.localScale = Vector3.zero;
-                        item.transform.DOScale(Vector3.one, pathScale).SetEase(Ease.OutBack)
-                            .SetDelay(configGrid.StartScaleDelay + i * pathScale);
+                        sequence7.Insert(0, item.transform.DOScale(Vector3.one, pathScale).SetEase(Ease.OutBack)
+                            .SetDelay(configGrid.StartScaleDelay + i * pathScale));
                         item.gameObject.SetActive(true);
                     }
+                    sequence7.OnComplete(doneCallback);
                     break;
             }
         }
@@ -609,6 +625,8 @@ namespace RENVEVIA
                 default:
                     for (int i = 0; i < shapes.Count; i++)
                     {
+                        // Only the hidden show mode still has inactive shapes here.
+                        shapes[i].gameObject.SetActive(true);
                         shapes[i].SetInteractable(true);
                     }
                     break;

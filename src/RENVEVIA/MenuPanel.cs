@@ -48,7 +48,7 @@ namespace RENVEVIA
             gameObject.Deactivate();
         }
 
-        public void Show(float time, TweenCallback completeCallback)
+        public void Show(float time, TweenCallback completeCallback = null)
         {
             gameObject.Activate();
 
@@ -70,6 +70,28 @@ namespace RENVEVIA
                 case Position.top:
                 case Position.bottom:
                     rectTransform.DOAnchorPosY(showPosition, time).OnComplete(completeCallback);
+                    break;
+            }
+        }
+
+        public void Hide(float time)
+        {
+            if(ReferenceEquals(rectTransform, null))
+                rectTransform = GetComponent<RectTransform>();
+
+            DOTween.Kill(gameObject);
+            DOTween.Kill(rectTransform);
+
+            // The panel is switched off once it has slid out.
+            switch (position)
+            {
+                case Position.left:
+                case Position.right:
+                    rectTransform.DOAnchorPosX(hidePositon, time).OnComplete(gameObject.Deactivate);
+                    break;
+                case Position.top:
+                case Position.bottom:
+                    rectTransform.DOAnchorPosY(hidePositon, time).OnComplete(gameObject.Deactivate);
                     break;
             }
         }

@@ -595,7 +595,7 @@ namespace RENVEVIA
 			meshRenderer.SetPropertyBlock(MaterialPropertyBlock);
 		}
 
-		public Tweener AnimateAlpha(float from, float to, float time, float delay, TweenCallback onOone)
+		public Tweener AnimateAlpha(float from, float to, float time, float delay, TweenCallback onOone = null)
 		{
 			return DOTween.To(() => { return from; }, (a) =>
 			{

@@ -66,9 +66,6 @@ namespace RENVEVIA
                     Triangle shape7 = ShapeUtils.CreateShape<Triangle>(grid, parentIndex, "trs3", parentObject, localPosition, Shape.FlipMode.none);
                     shape7.GenerateShape(shapeList, BC, C, CA);
 
-                    Triangle shape8 = ShapeUtils.CreateShape<Triangle>(grid, parentIndex, "trs4", parentObject, localPosition, Shape.FlipMode.none);
-                    shape8.GenerateShape(shapeList, A, AB, CA);
-
                     Triangle shape9 = ShapeUtils.CreateShape<Triangle>(grid, parentIndex, "trs5", parentObject, localPosition, Shape.FlipMode.none);
                     shape9.GenerateShape(shapeList, AB, BC, CA);
                     break;

@@ -54,7 +54,7 @@ namespace RENVEVIA
         /// Buttons stay disabled until the time count-up ends and CheckShowRecords has saved
         /// results.
         /// </summary>
-        public void ShowWindow(ConfigLevel config, UnityAction goToMenuAction, UnityAction restartAction, UnityAction nextAction, float timeElapsed, int taps, TweenCallback closeCallback)
+        public void ShowWindow(ConfigLevel config, UnityAction goToMenuAction, UnityAction restartAction, UnityAction nextAction, float timeElapsed, int taps, TweenCallback closeCallback = null)
         {
             base.ShowWindow(closeCallback);
 

@@ -17,7 +17,7 @@ namespace RENVEVIA {
 			Assert.IsAssigned(noButton);
 		}
 
-		public void ShowWindow( UnityAction yesAction, UnityAction noAction, TweenCallback closeCallback) {
+		public void ShowWindow( UnityAction yesAction, UnityAction noAction, TweenCallback closeCallback = null) {
 			base.ShowWindow(closeCallback);
 
 			// Clearing first stops a reused window from also firing actions passed on earlier
