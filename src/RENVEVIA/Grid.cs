@@ -1182,6 +1182,7 @@ namespace RENVEVIA
                             var poly = ShapeUtils.CreateShape<Polygon>(this, -7, $"un_{i},{j}", gameObject, centerPoint, Shape.FlipMode.none);
                             poly.GenerateShape(newShapes, newVerts2D, true);
                         }
+                        break;
                     }
                 }
             }
