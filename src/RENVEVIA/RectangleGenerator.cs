@@ -59,7 +59,8 @@ namespace RENVEVIA
                     pieces.Add(new List<Vector3> { corners[2], corners[3], corners[0] });
                     break;
                 // A fan of N triangles (at least 2) from the bottom-left corner to the far sides:
-                // the top side is cut into (N + 1) / 2 parts and the right side into N / 2.
+                // the top side is cut into (N + 1) / 2 parts and the right side into N / 2, each triangle
+                // clockwise like the other pieces.
                 case RectangleMode.triangles:
                     int count = Mathf.Max(2, N), top = (count + 1) / 2, right = count / 2;
                     var far = new List<Vector3>();
@@ -68,7 +69,7 @@ namespace RENVEVIA
                     for (int i = 1; i <= right; i++)
                         far.Add(P(0.5f, 0.5f - (float)i / right));
                     for (int i = 0; i < far.Count - 1; i++)
-                        pieces.Add(new List<Vector3> { far[i], corners[0], far[i + 1] });
+                        pieces.Add(new List<Vector3> { far[i + 1], corners[0], far[i] });
                     break;
                 // A half-size rectangle with four trapezoids around it.
                 case RectangleMode.eye:
