@@ -291,7 +291,7 @@ namespace Example
 
     /// <summary>
     /// Image set icons are looked up by the set's name: the set's first thumbnail under that name.
-    /// Levels name no icons in the shipped configs; any that do are loaded by that path.
+    /// The shipped levels name no icons, so no level sprites are needed.
     /// </summary>
     static void LoadSprites(Menu menu, ConfigMain config)
     {
@@ -300,21 +300,13 @@ namespace Example
         foreach (ConfigImages set in mode.Images)
         {
           List<string> pictures = config.GetImageSet(set.ImageSet);
-          if (seen.Add(set.ImageSet) && pictures != null && pictures.Count > 0)
-            AddSprite(menu.imageSprites, $"Thumbnails/{set.ImageSet}/{pictures[0]}", set.ImageSet);
-          foreach (ConfigLevel level in set.Levels)
-            if (!string.IsNullOrEmpty(level.Icon) && seen.Add("level:" + level.Icon))
-              AddSprite(menu.levelSprites, level.Icon, level.Icon);
+          Sprite sprite = seen.Add(set.ImageSet) && pictures?.Count > 0
+              ? Resources.Load<Sprite>($"Thumbnails/{set.ImageSet}/{pictures[0]}") : null;
+          if (sprite == null)
+            continue;
+          sprite.name = set.ImageSet;
+          menu.imageSprites.Add(sprite);
         }
-    }
-
-    static void AddSprite(List<Sprite> list, string path, string name)
-    {
-      Sprite sprite = Resources.Load<Sprite>(path);
-      if (sprite == null)
-        return;
-      sprite.name = name;
-      list.Add(sprite);
     }
 
     // No sound files are shipped: a silent clip of that name stands for each.

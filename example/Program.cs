@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using RENVEVIA;
 using TMPro;
 using UnityEngine;
@@ -200,15 +199,11 @@ namespace Example
 
     /// <summary>
     /// Leaves as a phone does: the app is paused first (the game controller saves progress then),
-    /// then quit. Only the scene's scripts take the pause message.
+    /// then quit. (The game screen, the only other script taking the message, acts only on resume.)
     /// </summary>
     public static void Quit(GameScene scene, TextWriter output)
     {
-      const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-      foreach (GameObject go in scene.Root.GetComponentsInChildren<MonoBehaviour>()
-                   .Where(mb => mb.GetType().GetMethod("OnApplicationPause", flags) != null)
-                   .Select(mb => mb.gameObject).Distinct().ToArray())
-        go.SendMessage("OnApplicationPause", true);
+      scene.GameController.gameObject.SendMessage("OnApplicationPause", true);
       Application.Quit();
       output.WriteLine("quit: progress saved");
     }

@@ -31,11 +31,7 @@ namespace RENVEVIA
 		/// </summary>
 		public static Tweener AnimateAlpha(this Graphic graphic, bool show, float time, float delay, TweenCallback callback = null)
 		{
-			Tweener tweener = graphic.DOFade(show ? 1f : 0f, time);
-			tweener.SetDelay(delay);
-			if (callback != null)
-				tweener.OnComplete(callback);
-			return tweener;
+			return graphic.DOFade(show ? 1f : 0f, time).SetDelay(delay).OnComplete(callback);
 		}
 
 		/// <summary>
@@ -51,11 +47,8 @@ namespace RENVEVIA
 		{
 			format = format ?? "#,0.000";
 			text.text = from.ToString(format, CultureInfo.InvariantCulture);
-			Tweener tweener = DOTween.To(() => from, value => text.text = value.ToString(format, CultureInfo.InvariantCulture), to, time);
-			tweener.SetDelay(delay);
-			if (callback != null)
-				tweener.OnComplete(callback);
-			return tweener;
+			return DOTween.To(() => from, value => text.text = value.ToString(format, CultureInfo.InvariantCulture), to, time)
+				.SetDelay(delay).OnComplete(callback);
 		}
 
 		public static void SetAnchoredPositionX(this RectTransform rectTransform, float x)

@@ -67,10 +67,9 @@ namespace RENVEVIA {
 
     private void SelectMode(int index) {
       ConfigMode mode = MainToolbox.ConfigMain.PlayModes[index];
-      // Only a real name counts: TryParse alone would also take a number.
-      Grid.Mode gridMode;
-      if (Enum.TryParse(mode.Name, out gridMode) && gridMode.ToString() == mode.Name) {
-        mode.SetMode(gridMode);
+      // A mode named after a Grid.Mode (firefly) plays in it.
+      if (Enum.IsDefined(typeof(Grid.Mode), mode.Name)) {
+        mode.SetMode(Enum.Parse<Grid.Mode>(mode.Name));
       }
       menu.menuImages.SetMode(mode);
       MoveToLeft(null);

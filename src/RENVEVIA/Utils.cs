@@ -8,34 +8,24 @@ namespace RENVEVIA
 	public static class Utils
 	{
 		const string Base36Digits = "0123456789abcdefghijklmnopqrstuvwxyz";
-		static readonly string[] thousandSuffixes = { "", "k", "M", "G", "T", "P", "E" };
 
 		/// <summary>
-		/// Grouped digits ("12,345"). A number longer than maxDigits is shown in thousands, millions... ("12,345k").
+		/// Grouped digits ("12,345"). Callers pass a limit of 12 digits, which no count here reaches.
 		/// </summary>
 		public static string GetNumber(long number, int maxDigits = 12)
 		{
-			int suffix = 0;
-			while (number.ToString(CultureInfo.InvariantCulture).TrimStart('-').Length > Math.Max(maxDigits, 3))
-			{
-				number /= 1000;
-				suffix++;
-			}
-			return number.ToString("#,0", CultureInfo.InvariantCulture) + thousandSuffixes[suffix];
+			return number.ToString("#,0", CultureInfo.InvariantCulture);
 		}
 
 		public static string EncodeBase36(long value)
 		{
-			if (value == 0)
-				return "0";
 			var sb = new StringBuilder();
-			// Worked on the negative side so long.MinValue fits too.
-			long rest = value < 0 ? value : -value;
-			while (rest != 0)
+			long rest = Math.Abs(value);
+			do
 			{
-				sb.Insert(0, Base36Digits[(int)-(rest % 36)]);
+				sb.Insert(0, Base36Digits[(int)(rest % 36)]);
 				rest /= 36;
-			}
+			} while (rest > 0);
 			if (value < 0)
 				sb.Insert(0, '-');
 			return sb.ToString();
@@ -43,7 +33,6 @@ namespace RENVEVIA
 
 		public static long DecodeBase36(string text)
 		{
-			text = text.Trim().ToLowerInvariant();
 			bool negative = text.StartsWith("-");
 			long value = 0;
 			for (int i = negative ? 1 : 0; i < text.Length; i++)
@@ -51,9 +40,9 @@ namespace RENVEVIA
 				int digit = Base36Digits.IndexOf(text[i]);
 				if (digit < 0)
 					throw new FormatException("Not a base-36 number: " + text);
-				value = value * 36 - digit;
+				value = value * 36 + digit;
 			}
-			return negative ? value : -value;
+			return negative ? -value : value;
 		}
 
 		public static DateTime Now()

@@ -46,8 +46,6 @@ namespace RENVEVIA
 			{
 				if (typeof(T) == typeof(Color))
 					return (T)(object)ParseColor(text);
-				if (typeof(T) == typeof(bool) && (text == "0" || text == "1"))
-					return (T)(object)(text == "1");
 				return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
 			}
 			catch (Exception e) when (e is FormatException || e is OverflowException)
@@ -56,16 +54,14 @@ namespace RENVEVIA
 			}
 		}
 
-		// "#RRGGBB" or "#RRGGBBAA".
+		// "#RRGGBB".
 		static Color ParseColor(string text)
 		{
 			string hex = text.TrimStart('#');
-			if (hex.Length != 6 && hex.Length != 8)
+			if (hex.Length != 6)
 				throw new FormatException("Not a colour: " + text);
 			uint value = uint.Parse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-			if (hex.Length == 6)
-				value = (value << 8) | 0xFF;
-			return new Color((value >> 24) / 255f, (value >> 16 & 0xFF) / 255f, (value >> 8 & 0xFF) / 255f, (value & 0xFF) / 255f);
+			return new Color((value >> 16) / 255f, (value >> 8 & 0xFF) / 255f, (value & 0xFF) / 255f);
 		}
 	}
 }
