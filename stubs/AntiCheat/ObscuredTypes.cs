@@ -9,21 +9,18 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 	{
 		public static string CryptoKey { get; set; }
 
-		public static int GetInt(string key, int defaultValue = 0) => PlayerPrefs.GetInt(key, defaultValue);
+		public static int GetInt(string key, int defaultValue) => PlayerPrefs.GetInt(key, defaultValue);
 		public static void SetInt(string key, int value) => PlayerPrefs.SetInt(key, value);
-		public static float GetFloat(string key, float defaultValue = 0f) => PlayerPrefs.GetFloat(key, defaultValue);
+		public static float GetFloat(string key, float defaultValue) => PlayerPrefs.GetFloat(key, defaultValue);
 		public static void SetFloat(string key, float value) => PlayerPrefs.SetFloat(key, value);
-		public static string GetString(string key, string defaultValue = "") => PlayerPrefs.GetString(key, defaultValue);
+		public static string GetString(string key, string defaultValue) => PlayerPrefs.GetString(key, defaultValue);
 		public static void SetString(string key, string value) => PlayerPrefs.SetString(key, value);
-		public static bool GetBool(string key, bool defaultValue = false) => PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) != 0;
+		public static bool GetBool(string key, bool defaultValue) => PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) != 0;
 		public static void SetBool(string key, bool value) => PlayerPrefs.SetInt(key, value ? 1 : 0);
 
 		// Stored as text: PlayerPrefs holds no 64-bit integers.
-		public static long GetLong(string key, long defaultValue = 0)
-		{
-			return long.TryParse(PlayerPrefs.GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out long value) ? value : defaultValue;
-		}
-
+		public static long GetLong(string key, long defaultValue) =>
+			long.TryParse(PlayerPrefs.GetString(key, null), NumberStyles.Integer, CultureInfo.InvariantCulture, out long value) ? value : defaultValue;
 		public static void SetLong(string key, long value) => PlayerPrefs.SetString(key, value.ToString(CultureInfo.InvariantCulture));
 	}
 
@@ -35,6 +32,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredBool(bool value) => new ObscuredBool(value);
 		public static implicit operator bool(ObscuredBool value) => value.value;
-		public override string ToString() => value.ToString();
 	}
 }

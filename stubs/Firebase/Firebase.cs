@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace Firebase
 {
-	public enum DependencyStatus { Available, UnavailableOther }
+	public enum DependencyStatus { Available }
 
 	public static class FirebaseApp
 	{
@@ -18,10 +18,7 @@ namespace Firebase
 
 namespace Firebase.RemoteConfig
 {
-	public class ConfigInfo
-	{
-		public DateTime FetchTime { get; internal set; }
-	}
+	public class ConfigInfo { }
 
 	public struct ConfigValue
 	{
@@ -38,31 +35,18 @@ namespace Firebase.RemoteConfig
 	/// </summary>
 	public static class FirebaseRemoteConfig
 	{
-		private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+		// Replaced whole, never changed: a fetch's continuation may read it on another thread.
+		private static Dictionary<string, object> values = new Dictionary<string, object>();
 
 		public static ConfigInfo Info { get; } = new ConfigInfo();
 
-		public static void SetDefaults(IDictionary<string, object> defaults)
-		{
-			lock (values)
-			{
-				values.Clear();
-				foreach (var pair in defaults) values[pair.Key] = pair.Value;
-			}
-		}
+		public static void SetDefaults(IDictionary<string, object> defaults) => values = new Dictionary<string, object>(defaults);
 
-		public static Task FetchAsync(TimeSpan cacheExpiration)
-		{
-			Info.FetchTime = DateTime.UtcNow;
-			return Task.CompletedTask;
-		}
+		public static Task FetchAsync(TimeSpan cacheExpiration) => Task.CompletedTask;
 
 		public static bool ActivateFetched() => false;
 
-		public static ConfigValue GetValue(string key)
-		{
-			lock (values) return new ConfigValue(values.TryGetValue(key, out object value) ? value : null);
-		}
+		public static ConfigValue GetValue(string key) => new ConfigValue(values.GetValueOrDefault(key));
 	}
 }
 

@@ -18,14 +18,9 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
-	public class AdFailedToLoadEventArgs : EventArgs
-	{
-		public string Message { get; set; }
-	}
+	public class AdFailedToLoadEventArgs : EventArgs { }
 
-	public class CustomNativeEventArgs : EventArgs
-	{
-	}
+	public class CustomNativeEventArgs : EventArgs { }
 
 	public class Reward : EventArgs
 	{
@@ -35,6 +30,7 @@ namespace GoogleMobileAds.Api
 
 	public class InterstitialAd
 	{
+		private readonly string adUnitId;
 		private bool loaded;
 
 		public event EventHandler<EventArgs> OnAdLoaded;
@@ -42,9 +38,7 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<EventArgs> OnAdClosed;
 
-		public InterstitialAd(string adUnitId) { AdUnitId = adUnitId; }
-
-		public string AdUnitId { get; }
+		public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
 
 		public void LoadAd(AdRequest request)
 		{
@@ -58,7 +52,7 @@ namespace GoogleMobileAds.Api
 		{
 			if (!loaded) return;
 			loaded = false;
-			Debug.Log("[AdMob] interstitial " + AdUnitId);
+			Debug.Log("[AdMob] interstitial " + adUnitId);
 			OnAdOpening?.Invoke(this, EventArgs.Empty);
 			OnAdClosed?.Invoke(this, EventArgs.Empty);
 		}

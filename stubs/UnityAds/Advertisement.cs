@@ -13,16 +13,15 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
+		static bool isInitialized;
+
 		public static bool isSupported => true;
-		public static bool isInitialized { get; private set; }
 
-		public static void Initialize(string gameId, bool testMode = false) => isInitialized = true;
+		public static void Initialize(string gameId, bool testMode) => isInitialized = true;
 
-		public static bool IsReady(string placementId = null) => isInitialized;
+		public static bool IsReady(string placementId) => isInitialized;
 
-		public static void Show(string placementId) => Show(placementId, null);
-
-		public static void Show(string placementId, ShowOptions showOptions)
+		public static void Show(string placementId, ShowOptions showOptions = null)
 		{
 			Debug.Log("[UnityAds] " + placementId);
 			showOptions?.resultCallback?.Invoke(isInitialized ? ShowResult.Finished : ShowResult.Failed);

@@ -1,7 +1,7 @@
 // Stand-in for Unity's Canvas (UnityEngine): a UI root that keeps its settings; nothing is drawn. See README.md.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour

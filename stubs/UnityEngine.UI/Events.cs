@@ -8,15 +8,10 @@ namespace UnityEngine.Events
 
     public class UnityEvent
     {
-        private readonly List<UnityAction> calls = new List<UnityAction>();
+        readonly List<UnityAction> calls = new List<UnityAction>();
 
-        public void AddListener(UnityAction call)
-        {
-            if (call != null) calls.Add(call);
-        }
-
+        public void AddListener(UnityAction call) => calls.Add(call);
         public void RemoveListener(UnityAction call) => calls.RemoveAll(c => c.Equals(call));
-
         public void RemoveAllListeners() => calls.Clear();
 
         // Listeners run in the order they were added, over a copy (so they may change the list);

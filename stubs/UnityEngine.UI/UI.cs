@@ -7,38 +7,24 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : MonoBehaviour
     {
-        private static Material defaultMaterial;
-        private Material material_;
-
         // Shared by every graphic that has no material of its own.
-        public static Material defaultGraphicMaterial
-        {
-            get
-            {
-                if (defaultMaterial == null) defaultMaterial = new Material(Shader.Find("UI/Default"));
-                return defaultMaterial;
-            }
-        }
+        static readonly Material defaultMaterial = new Material { name = "Default UI Material" };
+        Material material_;
 
-        public virtual Color color { get; set; } = Color.white;
-
-        public virtual Material material
+        public Color color { get; set; } = Color.white;
+        public Material material
         {
-            get => material_ != null ? material_ : defaultGraphicMaterial;
+            get => material_ != null ? material_ : defaultMaterial;
             set => material_ = value;
         }
-
         public RectTransform rectTransform => transform as RectTransform;
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
-        private float fillAmount_ = 1f;
+        float fillAmount_ = 1f;
 
         public Sprite sprite { get; set; }
-
         public float fillAmount
         {
             get => fillAmount_;
@@ -46,22 +32,16 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Selectable : MonoBehaviour
+    public class Button : MonoBehaviour
     {
         public bool interactable { get; set; } = true;
         public Graphic targetGraphic { get; set; }
+        public UnityEvent onClick { get; } = new UnityEvent();
     }
 
-    public class Button : Selectable
+    public class Slider : MonoBehaviour
     {
-        public class ButtonClickedEvent : UnityEvent { }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-    }
-
-    public class Slider : Selectable
-    {
-        private float value_;
+        float value_;
 
         // Kept between the default minValue 0 and maxValue 1.
         public float value

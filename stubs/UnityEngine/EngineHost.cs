@@ -1,7 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine): the player loop (EngineHost, not Unity's API: the host
 // steps frames with it), message dispatch by name, Time, Debug and Application. See README.md.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -12,9 +11,10 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<ScriptableObject> assets = new List<ScriptableObject>();
-        static readonly List<(Object obj, double due)> pending = new List<(Object, double)>();
+        internal static readonly List<GameObject> pending = new List<GameObject>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static double now;
+        static int frame;
 
         /// <summary>The DOTween stand-in advances its tweens here, once per frame after the coroutines.</summary>
         public static event Action TweenTick;
@@ -22,7 +22,7 @@ namespace UnityEngine
         /// <summary>One frame: Start, Update, coroutines, tweens, LateUpdate, then the deferred destroys.</summary>
         public static void RunFrame(float deltaTime)
         {
-            Time.frameCount++;
+            frame++;
             Time.deltaTime = deltaTime;
             now += deltaTime;
             var scripts = Behaviours();
@@ -32,13 +32,12 @@ namespace UnityEngine
                 if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Send(mb, "Update");
             foreach (var mb in scripts)
                 foreach (var c in mb.coroutines.ToArray())
-                    if (!c.done && (c.waitFor != null ? c.waitFor.done : Time.frameCount >= c.resumeFrame && now + 1e-6 >= c.resumeTime))
-                        Step(c);
-            try { TweenTick?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
+                    if (!c.done && frame >= c.resumeFrame && now + 1e-6 >= c.resumeTime) Step(c);
+            TweenTick?.Invoke();
             foreach (var mb in scripts)
                 if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) Send(mb, "LateUpdate");
-            for (int i = 0; i < pending.Count; i++)
-                if (pending[i].due <= now + 1e-6) { var o = pending[i].obj; pending.RemoveAt(i--); DestroyNow(o); }
+            for (int i = 0; i < pending.Count; i++) DestroyNow(pending[i]);
+            pending.Clear();
         }
 
         /// <summary>Destroys every object at once, forgets engine state and the in-memory PlayerPrefs.</summary>
@@ -46,9 +45,9 @@ namespace UnityEngine
         {
             foreach (var go in objects.ToArray())
                 if (go.transform.parentT is null) DestroyNow(go);
-            foreach (var so in assets.ToArray()) DestroyNow(so);
+            foreach (var so in assets) so.destroyed = true;
             objects.Clear(); assets.Clear(); pending.Clear();
-            now = 0; Time.deltaTime = 0f; Time.frameCount = 0;
+            now = 0; frame = 0; Time.deltaTime = 0f;
             Shader.globals.Clear();
             PlayerPrefs.Drop();
             DG.Tweening.DOTween.KillAll();
@@ -62,28 +61,24 @@ namespace UnityEngine
             return list;
         }
 
-        internal static void SendToAll(string message, object arg = null)
+        internal static void SendToAll(string message)
         {
-            foreach (var mb in Behaviours()) if (!mb.destroyed && mb.go.activeInHierarchy) Send(mb, message, arg);
+            foreach (var mb in Behaviours()) if (!mb.destroyed && mb.go.activeInHierarchy) Send(mb, message);
         }
 
         /// <summary>Calls the method of that name declared by the script's own classes, whatever its access.</summary>
-        internal static bool Send(Object target, string name, object arg = null)
+        internal static bool Send(MonoBehaviour target, string name, object arg = null)
         {
             var type = target.GetType();
             if (!methods.TryGetValue((type, name), out var method))
             {
-                for (var t = type; method == null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != null; t = t.BaseType)
+                for (var t = type; method == null && t != typeof(MonoBehaviour); t = t.BaseType)
                     foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (m.Name == name && m.GetParameters().Length <= 1) { method = m; break; }
                 methods[(type, name)] = method;
             }
             if (method == null) return false;
-            try
-            {
-                var result = method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { arg });
-                if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
-            }
+            try { method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { arg }); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return true;
         }
@@ -110,7 +105,7 @@ namespace UnityEngine
                 if (child.go.activeSelf && !child.go.destroyed) ActivationChanged(child.go, nowActive);
         }
 
-        // Runs a coroutine to its next yield and records what it waits for.
+        // Runs a coroutine to its next yield (null: the next frame; WaitForSeconds: that much later).
         internal static void Step(Coroutine c)
         {
             bool more;
@@ -118,47 +113,26 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); more = false; }
             if (c.done) return;
             if (!more) { c.Stop(); return; }
-            var y = c.routine.Current;
-            c.resumeFrame = Time.frameCount + 1;
-            c.resumeTime = now + (y is WaitForSeconds w ? w.seconds : 0f);
-            c.waitFor = y as Coroutine;
+            c.resumeFrame = frame + 1;
+            c.resumeTime = now + (c.routine.Current is WaitForSeconds w ? w.seconds : 0f);
         }
 
-        internal static void ScheduleDestroy(Object obj, float t) => pending.Add((obj, now + Math.Max(0f, t)));
-
-        internal static void DestroyNow(Object obj)
+        // OnDisable, OnDestroy, then the children; then detached.
+        static void DestroyNow(GameObject go)
         {
-            if (!Object.Alive(obj)) return;
-            if (obj is GameObject go)
-            {
-                Kill(go, go.activeInHierarchy);
-                go.transform.parentT?.children.Remove(go.transform);
-            }
-            else if (obj is Transform) Debug.LogError("Destroying the Transform component is not permitted. Destroy the GameObject instead.");
-            else if (obj is Component c)
-            {
-                KillComponent(c, c.go.activeInHierarchy, true);
-                c.go.components.Remove(c);
-                c.destroyed = true;
-            }
-            else
-            {
-                if (obj is ScriptableObject so) { Send(so, "OnDisable"); Send(so, "OnDestroy"); assets.Remove(so); }
-                obj.destroyed = true;
-            }
-        }
-
-        static void KillComponent(Component c, bool active, bool destroyMessage)
-        {
-            if (!(c is MonoBehaviour mb)) return;
-            mb.StopAllCoroutines();
-            if (active && mb.awoken && mb.enabled) Send(mb, "OnDisable");
-            if (destroyMessage && mb.awoken) Send(mb, "OnDestroy");
+            if (go.destroyed) return;
+            Kill(go, go.activeInHierarchy);
+            go.transform.parentT?.children.Remove(go.transform);
         }
 
         static void Kill(GameObject go, bool active)
         {
-            foreach (var c in go.components.ToArray()) KillComponent(c, active, false);
+            foreach (var c in go.components.ToArray())
+                if (c is MonoBehaviour mb)
+                {
+                    mb.StopAllCoroutines();
+                    if (active && mb.awoken && mb.enabled) Send(mb, "OnDisable");
+                }
             foreach (var c in go.components.ToArray()) if (c is MonoBehaviour mb && mb.awoken) Send(mb, "OnDestroy");
             foreach (var child in go.transform.children.ToArray()) Kill(child.go, active && child.go.activeSelf);
             foreach (var c in go.components) c.destroyed = true;
@@ -171,20 +145,17 @@ namespace UnityEngine
             foreach (var go in objects)
                 if (go.activeInHierarchy)
                     foreach (var c in go.components) if (type.IsInstanceOfType(c)) return c;
-            return assets.Find(type.IsInstanceOfType);
+            return null;
         }
     }
 
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime => deltaTime;
         public static float time => (float)EngineHost.now;
-        public static int frameCount { get; internal set; }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
-    public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
     /// <summary>Writes to standard error and raises Application.logMessageReceived.</summary>
     public static class Debug
@@ -192,18 +163,14 @@ namespace UnityEngine
         public static bool isDebugBuild => Environment.GetEnvironmentVariable("UNITY_DEVELOPMENT_BUILD") == "1";
 
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
         public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogException(Exception exception)
         {
             Console.Error.WriteLine(exception);
             Application.RaiseLog(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
         }
-        public static void LogException(Exception exception, Object context) => LogException(exception);
 
         static void Write(LogType type, object message)
         {
@@ -213,22 +180,17 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8,
-        Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
-    }
+    public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer }
 
     public static class Application
     {
         public static string version => "1.0";
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
         public static string persistentDataPath => Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify),
             "RENVEVIA");
-        public static event LogCallback logMessageReceived;
+        public static event Action<string, string, LogType> logMessageReceived;
         internal static void RaiseLog(string condition, string stackTrace, LogType type) =>
             logMessageReceived?.Invoke(condition, stackTrace, type);
 

@@ -1,11 +1,8 @@
 // Stand-in for Unity's engine (UnityEngine): namespaces the game imports but uses nothing of; one
-// Unity type each so the `using` directives compile. See README.md.
+// empty Unity type each so the `using` directives compile. See README.md.
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : System.Exception
-    {
-        public AssertionException(string message, string userMessage) : base(message + " " + userMessage) { }
-    }
+    public class AssertionException : System.Exception { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -20,10 +17,5 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine.Serialization
 {
-    [System.AttributeUsage(System.AttributeTargets.Field | System.AttributeTargets.Property, AllowMultiple = true)]
-    public sealed class FormerlySerializedAsAttribute : System.Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
-        public string oldName { get; }
-    }
+    public sealed class FormerlySerializedAsAttribute : System.Attribute { }
 }

@@ -1,36 +1,35 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): billing, so the store is never available here and
 // initialisation fails; only a caller's own ProcessPurchase(new PurchaseEventArgs(...)) grants. See README.md.
-using System.Collections.Generic;
-using System.Linq;
-
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum ProductType { Consumable, NonConsumable }
+	public enum InitializationFailureReason { PurchasingUnavailable }
+	public enum PurchaseFailureReason { }
+	public enum PurchaseProcessingResult { Complete }
 
 	public interface IExtensionProvider { }
 
+	// Only a store gives these out, and none is available here.
 	public interface IStoreController
 	{
 		ProductCollection products { get; }
 		void InitiatePurchase(string productId);
 	}
 
+	public abstract class ProductCollection
+	{
+		public abstract Product WithID(string id);
+	}
+
 	public interface IStoreListener
 	{
 		void OnInitializeFailed(InitializationFailureReason error);
-		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
-		void OnPurchaseFailed(Product i, PurchaseFailureReason p);
-		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
 	}
 
 	public class ProductDefinition
 	{
-		public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+		public ProductDefinition(string id, ProductType type) { this.id = id; }
 		public string id { get; }
-		public ProductType type { get; }
 	}
 
 	public class ProductMetadata
@@ -51,14 +50,6 @@ namespace UnityEngine.Purchasing
 		public ProductDefinition definition { get; }
 		public ProductMetadata metadata { get; }
 		public bool availableToPurchase { get; }
-		public override string ToString() => definition.id;
-	}
-
-	public class ProductCollection
-	{
-		private readonly List<Product> all;
-		public ProductCollection(IEnumerable<Product> products) { all = products.ToList(); }
-		public Product WithID(string id) => all.FirstOrDefault(p => p.definition.id == id);
 	}
 
 	public class PurchaseEventArgs
@@ -69,28 +60,19 @@ namespace UnityEngine.Purchasing
 
 	public class StandardPurchasingModule
 	{
-		private static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
-		public static StandardPurchasingModule Instance() => instance;
+		public static StandardPurchasingModule Instance() => new StandardPurchasingModule();
 	}
 
+	// The products are never asked of a store here, so they are not kept.
 	public class ConfigurationBuilder
 	{
-		private ConfigurationBuilder() { }
-		public List<ProductDefinition> products { get; } = new List<ProductDefinition>();
 		public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new ConfigurationBuilder();
-
-		public ConfigurationBuilder AddProduct(string id, ProductType type)
-		{
-			products.Add(new ProductDefinition(id, type));
-			return this;
-		}
+		public ConfigurationBuilder AddProduct(string id, ProductType type) => this;
 	}
 
 	public static class UnityPurchasing
 	{
-		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
-		{
+		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) =>
 			listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
-		}
 	}
 }
