@@ -127,7 +127,7 @@ namespace Example
       return null;
     }
 
-    static List<Shape> Shapes(GameScene scene)
+    public static List<Shape> Shapes(GameScene scene)
     {
       Grid grid = scene.GameController.grid;
       return grid == null ? null : grid.GetComponentsInChildren<Shape>(true).ToList();

@@ -60,7 +60,7 @@ namespace Tests
             Program.Wait(wait);
         }
 
-        public List<Shape> Shapes => Scene.GameController.grid.GetComponentsInChildren<Shape>(true).ToList();
+        public List<Shape> Shapes => Program.Shapes(Scene);
 
         /// <summary>From the main screen to the preview of a level, by the menus.</summary>
         public void OpenLevel(string mode, string imageSet, int level)
