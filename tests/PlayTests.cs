@@ -215,10 +215,13 @@ namespace Tests
             run.Click("PauseRestart", 4f);
             Assert.Contains("button PlayButton [ready]", run.Screen);
             Assert.Equal(0, game.NumberOfTaps);
+            Assert.False(game.GameRunning); // the previews add no time
+            Assert.Equal(0f, game.ElapsedTime);
             run.Click("PlayButton", 4f);
             run.Click("PauseButton");
             run.Click("PauseMenu");
             Assert.Equal("screens: MenuLevels", run.Screens);
+            Assert.False(game.GameRunning);
             Assert.Null(run.Scene.GameController.grid);
             Assert.Empty(run.Errors);
         }

@@ -17,7 +17,7 @@ namespace RENVEVIA
         public GameObject panel;
 
         private Image backImage;
-        private TweenCallback closeWindowCallback;
+        protected TweenCallback closeWindowCallback;
 
         private MainToolbox mainToolbox;
         protected MainToolbox MainToolbox

@@ -60,12 +60,15 @@ namespace RENVEVIA
             soundButtonText.text = sounds ? "\uF028" : "\uF026";
 
             menuButton.onClick.RemoveAllListeners();
+            // Menu and Restart end the round, so only Play runs the close callback that resumes it.
+            menuButton.onClick.AddListener(() => closeWindowCallback = null);
             menuButton.onClick.AddListener(CloseWindow);
             menuButton.onClick.AddListener(CheckShowAd);
             if(goToMenu != null)
                 menuButton.onClick.AddListener(goToMenu);
 
             restartButton.onClick.RemoveAllListeners();
+            restartButton.onClick.AddListener(() => closeWindowCallback = null);
             restartButton.onClick.AddListener(CloseWindow);
             restartButton.onClick.AddListener(CheckShowAd);
             if(restart != null)
