@@ -98,6 +98,12 @@ namespace Tests
         {
             using var run = new GameRun();
             PlayerInfo player = run.Toolbox.PlayerInfo;
+            run.Click("NoAdsButton"); // unpaid: ads stay on
+            Assert.True(run.Toolbox.Ads.AdsWanted);
+            run.Toolbox.IAPManager.ProcessPurchase(Purchase("no_ads")); // bought with the shop closed
+            Assert.False(run.Toolbox.Ads.AdsWanted);
+            Assert.DoesNotContain("NoAdsButton", run.Screen);
+            run.Toolbox.Ads.AdsWanted = true; // the bigger packs below turn them off again
             run.Click("ShopButton", 4f);
             string screen = run.Screen;
             Assert.Contains("text   ShopHelpers: \"5\"", screen);

@@ -21,6 +21,15 @@ namespace RENVEVIA
 
         private void Start()
         {
+            SingletonPersistent<MainToolbox>.Instance.IAPManager.OnItemPurchased += OnItemPurchased;
+            RefreshButtons();
+        }
+
+        private void OnItemPurchased(IAPManager.ShopItems item)
+        {
+            if(item == IAPManager.ShopItems.no_ads)
+                SingletonPersistent<MainToolbox>.Instance.Ads.AdsWanted = false;
+
             RefreshButtons();
         }
 
