@@ -52,6 +52,17 @@ namespace RENVEVIA
         {
             gameObject.Activate();
 
+            Slide(showPosition, time, completeCallback);
+        }
+
+        public void Hide(float time)
+        {
+            // The panel is switched off once it has slid out.
+            Slide(hidePositon, time, gameObject.Deactivate);
+        }
+
+        private void Slide(float toPosition, float time, TweenCallback completeCallback)
+        {
             if(ReferenceEquals(rectTransform, null))
                 rectTransform = GetComponent<RectTransform>();
 
@@ -65,33 +76,11 @@ namespace RENVEVIA
                 case Position.left:
                 case Position.right:
                     // The callback fires only if the slide completes; a later Kill drops it.
-                    rectTransform.DOAnchorPosX(showPosition, time).OnComplete(completeCallback);
+                    rectTransform.DOAnchorPosX(toPosition, time).OnComplete(completeCallback);
                     break;
                 case Position.top:
                 case Position.bottom:
-                    rectTransform.DOAnchorPosY(showPosition, time).OnComplete(completeCallback);
-                    break;
-            }
-        }
-
-        public void Hide(float time)
-        {
-            if(ReferenceEquals(rectTransform, null))
-                rectTransform = GetComponent<RectTransform>();
-
-            DOTween.Kill(gameObject);
-            DOTween.Kill(rectTransform);
-
-            // The panel is switched off once it has slid out.
-            switch (position)
-            {
-                case Position.left:
-                case Position.right:
-                    rectTransform.DOAnchorPosX(hidePositon, time).OnComplete(gameObject.Deactivate);
-                    break;
-                case Position.top:
-                case Position.bottom:
-                    rectTransform.DOAnchorPosY(hidePositon, time).OnComplete(gameObject.Deactivate);
+                    rectTransform.DOAnchorPosY(toPosition, time).OnComplete(completeCallback);
                     break;
             }
         }
