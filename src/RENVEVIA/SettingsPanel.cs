@@ -28,9 +28,10 @@ namespace RENVEVIA
         private void OnItemPurchased(IAPManager.ShopItems item)
         {
             if(item == IAPManager.ShopItems.no_ads)
+            {
                 SingletonPersistent<MainToolbox>.Instance.Ads.AdsWanted = false;
-
-            RefreshButtons();
+                RefreshButtons();
+            }
         }
 
         /// <summary>
