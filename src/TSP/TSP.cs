@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace TSP
@@ -163,8 +164,9 @@ namespace TSP
         private static void Main(string[] args)
         {
             DateTime Start = DateTime.UtcNow;
-            // Input is the vertex count on the first line, then one "x y" pair per line.
-            StreamReader sr = new StreamReader(args[0]);
+            // Input is the vertex count on the first line, then one "x y" pair per line, with a dot
+            // as the decimal point whatever the culture.
+            using StreamReader sr = new StreamReader(args[0]);
             int vertices = int.Parse(sr.ReadLine());
             float[,] points = new float[vertices, 2];
             string[] str = new string[2];
@@ -173,8 +175,8 @@ namespace TSP
             for (int i = 0; i < vertices; i++)
             {
                 str = sr.ReadLine().Split(' ');
-                points[i, 0] = float.Parse(str[0]);
-                points[i, 1] = float.Parse(str[1]);
+                points[i, 0] = float.Parse(str[0], CultureInfo.InvariantCulture);
+                points[i, 1] = float.Parse(str[1], CultureInfo.InvariantCulture);
             }
 
             AdjMatrixEdgeWeightedGraph graph = new AdjMatrixEdgeWeightedGraph(points);
