@@ -41,6 +41,10 @@ namespace Tests
             return Math.Abs(a);
         }
 
+        /// <summary>The area its stored edges enclose (they follow its outline, in grid space).</summary>
+        static float EdgeArea(Shape s) => Math.Abs(((List<Edge>)typeof(Shape).GetField("edges", BindingFlags.NonPublic | BindingFlags.Instance)
+            .GetValue(s)).Sum(e => e.point1.x * e.point2.y - e.point2.x * e.point1.y) / 2);
+
         [Fact]
         public void EveryLevelBuildsPiecesCoveringTheBoardAndAPathThroughThem()
         {
@@ -61,6 +65,8 @@ namespace Tests
                     r.GetPropertyBlock(block);
                     Assert.NotNull(block.GetTexture("_MainTex"));
                     Assert.Same(g.ShapeMaterial, r.sharedMaterial);
+                    // The edges run round the whole outline, also where clipping added a board corner.
+                    Assert.True(Math.Abs(EdgeArea(s) - Area(s)) < 0.001f, $"{level.Name} {s.name}: {EdgeArea(s)} {Area(s)}");
                     // Clipping keeps every corner on the 15 x 10 board (the game allows 0.001 over).
                     if (g.checkBorders)
                         Assert.All(Corners(s), c => Assert.True(Math.Abs(c.x) <= 7.5011f && Math.Abs(c.y) <= 5.0011f, level.Name));
@@ -88,6 +94,19 @@ namespace Tests
             Assert.Equal(Enum.GetValues<Grid.GridType>(), types.OrderBy(t => t));
             Assert.Empty(wrongArea);
             Assert.Empty(run.Errors);
+        }
+
+        [Fact]
+        public void EdgesOfDifferentLengthLieOnEachOtherAlongAStretchNotAtACorner()
+        {
+            var a = new Vector3(0, 0, 0);
+            var side = new Edge(a, new Vector3(2, 0, 0));
+            Assert.True(side.LiesOn(new Edge(new Vector3(0.5f, 0, 0), new Vector3(1.5f, 0, 0))));
+            Assert.True(new Edge(new Vector3(1, 0, 0), new Vector3(2.5f, 0, 0)).LiesOn(side));
+            // Sides that only meet at a corner, across or in line.
+            Assert.False(side.LiesOn(new Edge(a, new Vector3(0, 1, 0))));
+            Assert.False(new Edge(a, new Vector3(0, 1, 0)).LiesOn(side));
+            Assert.False(side.LiesOn(new Edge(new Vector3(2, 0, 0), new Vector3(3, 0, 0))));
         }
 
         [Fact]

@@ -71,10 +71,18 @@ public class MonoBehaviourGC : MonoBehaviour
             if (Mathf.Approximately(Magnitude, e.Magnitude))
                 return Equals(e);
 
-            else if (Magnitude > e.Magnitude)
-                return IsPointOnSegment(point1, point2, e.point1) || IsPointOnSegment(point1, point2, e.point2);
-            else
-                return IsPointOnSegment(e.point1, e.point2, point1) || IsPointOnSegment(e.point1, e.point2, point2);
+            // Otherwise they must share a stretch, not just a corner: two different points, the
+            // ends of the shared stretch, lie on both edges.
+            Vector3? common = null;
+            foreach (Vector3 p in new[] { point1, point2, e.point1, e.point2 })
+            {
+                if (!IsPointOnSegment(point1, point2, p) || !IsPointOnSegment(e.point1, e.point2, p))
+                    continue;
+                if (common.HasValue && !p.ApproxEqualsMag(common.Value))
+                    return true;
+                common = p;
+            }
+            return false;
         }
     }
 

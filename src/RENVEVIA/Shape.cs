@@ -467,9 +467,9 @@ namespace RENVEVIA
 
 			StartLocalPosition = transform.localPosition;
 
-			// For polygons the last build point is the centre. It is dropped only after mesh.uv is
-			// set, so the UV count still matches the vertex count, and the edges follow only the
-			// outline.
+			// For polygons built with a centre, the last build point is the centre. It is dropped
+			// only after mesh.uv is set, so the UV count still matches the vertex count, and the
+			// edges follow only the outline.
 			if (isPolygon)
 				buildPoints.RemoveAt(buildPoints.Count - 1);
 
@@ -547,25 +547,25 @@ namespace RENVEVIA
 					// Each half of the animation takes half the change time. The image is swapped
 					// at the midpoint, while the tile is nearly invisible.
 					var time = grid.ImageChangeTime * 0.5f;
-					var seq = DOTween.Sequence();
+					var seq = DOTween.Sequence().SetTarget(gameObject);
 					seq.Append(transform.DOScale(new Vector3(0.01f, 0.01f, 0.01f), time).OnComplete(ChangeImage));
 					seq.Append(transform.DOScale(Vector3.one, time).OnComplete(EndChangingImage));
 					break;
 				case ChangeMode.scaleHorizontally:
 					var time1 = grid.ImageChangeTime * 0.5f;
-					var seq1 = DOTween.Sequence();
+					var seq1 = DOTween.Sequence().SetTarget(gameObject);
 					seq1.Append(transform.DOScale(new Vector3(0.01f, 1f, 1f), time1).OnComplete(ChangeImage));
 					seq1.Append(transform.DOScale(Vector3.one, time1).OnComplete(EndChangingImage));
 					break;
 				case ChangeMode.scaleVertically:
 					var time2 = grid.ImageChangeTime * 0.5f;
-					var seq2 = DOTween.Sequence();
+					var seq2 = DOTween.Sequence().SetTarget(gameObject);
 					seq2.Append(transform.DOScale(new Vector3(1f, 0.01f, 1f), time2).OnComplete(ChangeImage));
 					seq2.Append(transform.DOScale(Vector3.one, time2).OnComplete(EndChangingImage));
 					break;
 				case ChangeMode.alpha:
 					var time3 = grid.ImageChangeTime * 0.5f;
-					var seq3 = DOTween.Sequence();
+					var seq3 = DOTween.Sequence().SetTarget(gameObject);
 					seq3.Append(DOTween.To(() => { return 1f; }, (a) =>
 					{
 						SetAlpha(a);
@@ -630,6 +630,7 @@ namespace RENVEVIA
 			CurrentImage = index - 1;
 
 			OnMouseDown();
+			fromNeighbor = false;
 		}
 
 		public void ChangeImage()
@@ -652,7 +653,8 @@ namespace RENVEVIA
 
 		protected void GeneratePolygon(List<Shape> shapeList, List<Vector3> points, bool useLocalZero = true, bool checkInGrid = false, bool addCenterPoint = true)
 		{
-			isPolygon = true;
+			// Marks the last build point as the centre; a rebuild after a corner was added has none.
+			isPolygon = addCenterPoint;
 
 			buildPoints = new List<Vector3>(points);
 
