@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Xml.Linq;
 using RENVEVIA;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -34,7 +35,14 @@ namespace Tests
             Assert.Equal((12, 34.567f, true), (a.Taps, a.Time, a.IsDone()));
             Assert.Equal((3, -0.001f, false), (b.Taps, b.Time, b.IsDone()));
             Assert.All(other.Levels, l => Assert.Equal((-1, false), (l.Taps, l.IsDone())));
+            Assert.Null(new MainWithoutModes().PlayModes);
             Assert.Empty(run.Errors);
+        }
+
+        /// <summary>A main config read from a node with no modes in it.</summary>
+        class MainWithoutModes : ConfigMain
+        {
+            public MainWithoutModes() : base(null, "no such config") => Parse(new XElement("config", new XAttribute("name", "main")));
         }
 
         [Fact]

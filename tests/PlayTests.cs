@@ -35,7 +35,10 @@ namespace Tests
             Assert.Contains("text   TapsText: \"1\"", screen);
             Assert.DoesNotContain("GameTutorial", screen); // the pictures' progress replaces it
             for (int i = 0; i < 5; i++)
+            {
                 Assert.Contains($"text   Progress{i + 1}Text: \"{Mathf.RoundToInt(100f * grid.GetShapesDone(i) / 6)}%\"", screen);
+                Assert.Equal(grid.GetShapesDone(i) / 6f, run.Get<ImageProgress>($"Progress{i + 1}").image.fillAmount, 0.01f);
+            }
 
             run.Win();
             Assert.False(game.GameRunning);
@@ -210,7 +213,12 @@ namespace Tests
             Assert.True(game.GameRunning);
             Assert.True(game.ElapsedTime > paused + 1f);
 
+            // A change passed on from a neighbour while paused is dropped; the next tap still counts.
+            run.Click("PauseButton");
+            run.Shapes[0].FromNeighbor(0);
+            run.Click("PauseResume");
             run.Do("tap 0");
+            Assert.Equal(1, game.NumberOfTaps);
             run.Click("PauseButton");
             run.Click("PauseRestart", 4f);
             Assert.Contains("button PlayButton [ready]", run.Screen);

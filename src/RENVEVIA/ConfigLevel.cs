@@ -12,9 +12,9 @@ namespace RENVEVIA
         /// </summary>
         public Color BackgroundColor { get; private set; } = new Color(0.392f, 0.392f, 0.392f);
         /// <summary>
-        /// The Color components are 0..1 floats, so 255 goes beyond full white.
+        /// White unless the level names a textColor.
         /// </summary>
-        public Color TextColor { get; private set; } = new Color(255, 255, 255);
+        public Color TextColor { get; private set; } = new Color(1f, 1f, 1f);
 
         public bool Unlocked
         {

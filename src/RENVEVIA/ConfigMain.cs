@@ -75,8 +75,8 @@ namespace RENVEVIA
 
 			// Runs only after every mode and all shared picture sets are read, so any mode can
 			// refer to a shared set. Each mode gets its own copy, parented to that mode, so modes
-			// never share one instance.
-			for (int iMode = 0; iMode < PlayModes.Count; iMode++)
+			// never share one instance. A config with no modes node has none to post-process.
+			for (int iMode = 0; PlayModes != null && iMode < PlayModes.Count; iMode++)
 			{
 				for (int iImgNum = 0, imageCount = PlayModes[iMode].Images.Count; iImgNum < imageCount; iImgNum++)
 				{

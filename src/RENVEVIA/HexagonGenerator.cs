@@ -128,7 +128,7 @@ namespace RENVEVIA
                     Polygon s1 = ShapeUtils.CreateShape<Polygon>(grid, parentIndex, "s1", parentObject, localPosition, flipMode);
                     s1.GenerateShape(shapeList, new List<Vector3> { points[0], points[1], points[6], points[11] }, true);
 
-                    Polygon s2 = ShapeUtils.CreateShape<Polygon>(grid, parentIndex, "s1", parentObject, localPosition, flipMode);
+                    Polygon s2 = ShapeUtils.CreateShape<Polygon>(grid, parentIndex, "s2", parentObject, localPosition, flipMode);
                     s2.GenerateShape(shapeList, new List<Vector3> { points[1], points[2], points[7], points[6] }, true);
 
                     Polygon s3 = ShapeUtils.CreateShape<Polygon>(grid, parentIndex, "s3", parentObject, localPosition, flipMode);

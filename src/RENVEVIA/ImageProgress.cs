@@ -36,11 +36,12 @@ namespace RENVEVIA
             var speed = Mathf.Abs(wantedProgress - lastProgress) * 5f;
             var progress = Mathf.MoveTowards(lastProgress, wantedProgress, speed * Time.deltaTime);
             wantedTextProgress = (int)(progress * 100f);
-            // The label is only rewritten when the value actually moves, which avoids rebuilding
-            // the text every frame.
+            // The fill and the label are only rewritten when the value actually moves, which avoids
+            // rebuilding the text every frame.
             if (!Mathf.Approximately(progress, lastProgress))
             {
                 lastProgress = progress;
+                image.fillAmount = progress;
                 text.text = Mathf.RoundToInt(progress * 100f) + "%";
             }
         }
@@ -51,6 +52,7 @@ namespace RENVEVIA
             // images that share the original.
             var progressMaterial = Instantiate(image.material);
             image.material = progressMaterial;
+            image.fillAmount = 0f;
             text.text = "0%";
             wantedTextProgress = 0;
         }

@@ -547,9 +547,9 @@ namespace RENVEVIA {
             maxProgress = currProgress;
             maxIndex = i;
           }
-          // Finishing any one picture ends the round; GameOver clears GameRunning, but the loop
-          // still visits the remaining images.
-          if (imageDone == shapesCount) {
+          // Finishing any one picture ends the round; GameOver clears GameRunning, so the loop
+          // only refreshes the remaining images.
+          if (GameRunning && imageDone == shapesCount) {
             GameOver();
           }
         }

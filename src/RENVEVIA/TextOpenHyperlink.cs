@@ -29,9 +29,8 @@ namespace RENVEVIA
         public void OnPointerClick(PointerEventData eventData)
         {
             Vector2 mousePos = eventData.position;
-            // Hit test uses Input.mousePosition, not the event position; the link ID is opened as
-            // the URL.
-            int linkIndex = TMP_TextUtilities.FindIntersectingLink(textMeshPro, Input.mousePosition, camera);
+            // Hit test at the event position; the link ID is opened as the URL.
+            int linkIndex = TMP_TextUtilities.FindIntersectingLink(textMeshPro, mousePos, camera);
             if (linkIndex != -1) 
             {
                 TMP_LinkInfo linkInfo = textMeshPro.textInfo.linkInfo[linkIndex];

@@ -118,7 +118,7 @@ namespace RENVEVIA
             audioSource.Play();
 
             // Pulses the +1 label 44 to 60 and back three times, 1.2 s total.
-            DOTween.To(() => {return 44f;}, delegate(float fs){findPlusOneText.fontSize = fs;}, 60f, 0.2f).SetLoops(6, LoopType.Yoyo);
+            DOTween.To(() => {return 44f;}, delegate(float fs){findPlusOneText.fontSize = fs;}, 60f, 0.2f).SetTarget(findPlusOneText).SetLoops(6, LoopType.Yoyo);
 
             RefreshInfo();
         }

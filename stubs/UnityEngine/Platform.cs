@@ -115,10 +115,8 @@ namespace UnityEngine
         public static bool queriesHitBackfaces { get; set; }
     }
 
-    public static class Input
-    {
-        public static Vector3 mousePosition => Vector3.zero;
-    }
+    // Window.cs names it; nothing reads input here.
+    public static class Input { }
 
     public sealed class RequireComponent : Attribute
     {
