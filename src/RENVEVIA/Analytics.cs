@@ -61,7 +61,7 @@ namespace RENVEVIA
 				return;
 			}
 
-			FirebaseAnalytics.LogEvent(category.ToString(), parameterName, parameterValue);
+			FirebaseAnalytics.LogEvent(category, parameterName, parameterValue);
 		}
 	}
 }

@@ -44,15 +44,15 @@ namespace RENVEVIA
 			Levels = new List<ConfigLevel>();
 			foreach (XElement elLevel in elLevels)
 			{
-				string name = (string)elLevel.AttributeValue("name", (string)null);
+				string name = elLevel.AttributeValue("name", (string)null);
 				if (string.IsNullOrEmpty(name)) continue;
 				ConfigLevel cfLevel = new ConfigLevel(this, name);
-				string id = (string)elLevel.AttributeValue("id", (string)null);
+				string id = elLevel.AttributeValue("id", (string)null);
 				cfLevel.SetId(id);
 
 				// A missing time attribute falls back to 100, and SetStarsBestTime scales it by
 				// 1.4.
-				float time = (float)elLevel.AttributeValue("time", 100.0f);
+				float time = elLevel.AttributeValue("time", 100.0f);
 				cfLevel.SetStarsBestTime(time);
 
 				Levels.Add(cfLevel);

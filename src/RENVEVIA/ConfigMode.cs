@@ -136,7 +136,7 @@ namespace RENVEVIA
 
             // An empty level list gives 0/0, which is NaN, not zero. Example: 3 done of 12 gives
             // 0.25.
-            info.progress                              = (float)info.done / (float)info.count;
+            info.progress                              = (float)info.done / info.count;
 
             return info;
         }

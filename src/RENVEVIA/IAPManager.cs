@@ -24,7 +24,7 @@ namespace RENVEVIA
 			builder.AddProduct(ShopItems.vision_normal.ToString(), ProductType.Consumable);
 			builder.AddProduct(ShopItems.vision_big.ToString(), ProductType.Consumable);
 			builder.AddProduct(ShopItems.vision_unlimited.ToString(), ProductType.Consumable);
-			UnityPurchasing.Initialize((IStoreListener)this, builder);
+			UnityPurchasing.Initialize(this, builder);
 		}
 
 		public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
@@ -47,12 +47,12 @@ namespace RENVEVIA
 
 		public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
 		{
-			Debug.Log(string.Format("#### IAPListener.OnPurchaseFailed(Product {0}, PurchaseFailureReason {1})", (object)product, (object)reason));
+			Debug.Log(string.Format("#### IAPListener.OnPurchaseFailed(Product {0}, PurchaseFailureReason {1})", product, reason));
 		}
 
 		public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
 		{
-			Debug.Log(string.Format("#### IAPManager.ProcessPurchase(PurchaseEventArgs {0} - {1})", (object)e, (object)e.purchasedProduct.definition.id));
+			Debug.Log(string.Format("#### IAPManager.ProcessPurchase(PurchaseEventArgs {0} - {1})", e, e.purchasedProduct.definition.id));
 			ShopItems purchasedItem = (ShopItems)Enum.Parse(typeof(ShopItems), e.purchasedProduct.definition.id);
 			if (OnItemPurchased == null)
 			{
@@ -67,7 +67,7 @@ namespace RENVEVIA
 			string id = item.ToString();
 			if (!initialized)
 			{
-				Debug.Log(string.Format("#### BuyProduct, id: {0} not initialized!", (object) id));
+				Debug.Log(string.Format("#### BuyProduct, id: {0} not initialized!", id));
 				return;
 			}
 

@@ -486,7 +486,7 @@ namespace RENVEVIA {
     private void ShowGameOverWindow() {
       ConfigLevel cfNext = configLevel.GetNextLevel();
       // No next level means the window gets a null action.
-      UnityEngine.Events.UnityAction nextPart = cfNext != null ? PlayNextLevel : (UnityEngine.Events.UnityAction)null;
+      UnityEngine.Events.UnityAction nextPart = cfNext != null ? PlayNextLevel : null;
 
       windowGameOver.ShowWindow(configLevel, HideAll, ReplayGame, nextPart, ElapsedTime, NumberOfTaps);
     }
@@ -524,7 +524,7 @@ namespace RENVEVIA {
             tapsSound.Play();
           }
         } else {
-          float t = (float)NumberOfTaps / (float)personalBestTaps;
+          float t = (float)NumberOfTaps / personalBestTaps;
           tapsText.color = Color.Lerp(Color.white, Color.green, t);
         }
       }

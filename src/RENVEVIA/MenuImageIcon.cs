@@ -75,7 +75,7 @@ namespace RENVEVIA {
       for (int i = 0; i < numLevels; i++) {
         numStars += configImages.Levels[i].Stars;
       }
-      float progress = (float)numStars / (float)maxLevels;
+      float progress = (float)numStars / maxLevels;
       starImage.fillAmount = progress;
       return seq;
     }

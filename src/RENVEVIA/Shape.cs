@@ -666,7 +666,7 @@ namespace RENVEVIA
 
 			// Centroid of the points. The points are then shifted around it and the transform is
 			// moved by it, so the world position stays the same.
-			center /= (float)buildPoints.Count;
+			center /= buildPoints.Count;
 
 			for (int i = 0; i < buildPoints.Count; i++)
 			{

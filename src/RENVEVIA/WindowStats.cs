@@ -89,8 +89,8 @@ namespace RENVEVIA {
 
 			// Example: 30 levels done out of 120 gives 25.00%. Each level counts three possible
 			// stars, so 150 stars out of 360 gives 41.67%.
-			float percent = (float)done / (float)count;
-			float percentStars = (float)stars / (float)(count * 3);
+			float percent = (float)done / count;
+			float percentStars = (float)stars / (count * 3);
 			starsText.text = string.Format("{0:#,0.00}% <size=40>({1} / {2})</size>", percentStars * 100f, Utils.GetNumber(stars), Utils.GetNumber(count*3));
 			progressText.text = string.Format("{0:#,0.00}% <size=40>({1} / {2})</size>", percent * 100f, Utils.GetNumber(done), Utils.GetNumber(count));
 

@@ -130,7 +130,7 @@ namespace TSP
                 // 0 closes the tour.
                 float currentPathCost = A[(V - 2) % 2][0, v1] + edges[v1 + 1, 0];
                 path.Add((V - 2) % 2);
-                min = (float)Math.Min(min, currentPathCost);
+                min = Math.Min(min, currentPathCost);
             }
 
             return min;
