@@ -244,8 +244,6 @@ namespace RENVEVIA
 
 		public void HandleRewardBasedVideoRewarded(object sender, Reward args)
 		{
-			string type = args.Type;
-			double amount = args.Amount;
 			if (onRewaredVideo == null)
 			{
 				return;

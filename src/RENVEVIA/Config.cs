@@ -66,8 +66,7 @@ namespace RENVEVIA
 
                 // Trailing NUL padding is cut off before decryption.
                 string str = data.ToString().TrimEnd('\0');
-                string str2 = CryptUtils.GetDecrypted(str);
-                XDocument doc = XDocument.Parse(str2);
+                XDocument doc = XDocument.Parse(CryptUtils.GetDecrypted(str));
                 Parse(doc.Root);
             }
             catch (System.Xml.XmlException e)

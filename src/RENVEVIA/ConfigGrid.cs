@@ -46,14 +46,11 @@ namespace RENVEVIA
 			ImageStartIndex = node.ChildValue("imageStartIndex", ImageStartIndex);
 			ImageChangeTime = node.ChildValue("imageChangeTime", ImageChangeTime);
 
-			int typeValue = node.ChildValue("gridType", (int)GridType);
-			GridType = (Grid.GridType)typeValue;
+			GridType = (Grid.GridType)node.ChildValue("gridType", (int)GridType);
 
-			int hexagonMode = node.ChildValue("hexagonMode", (int)HexagonMode);
-			HexagonMode = (HexagonGenerator.HexagonMode)hexagonMode;
+			HexagonMode = (HexagonGenerator.HexagonMode)node.ChildValue("hexagonMode", (int)HexagonMode);
 
-			int triangleMode = node.ChildValue("triangleMode", (int)TriangleMode);
-			TriangleMode = (TriangleGenerator.TriangleMode)triangleMode;
+			TriangleMode = (TriangleGenerator.TriangleMode)node.ChildValue("triangleMode", (int)TriangleMode);
 
 			CheckBorders = node.ChildValue("checkBorders", CheckBorders);
 			CheckUnions = node.ChildValue("checkUnions", CheckUnions);

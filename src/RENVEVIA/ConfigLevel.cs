@@ -54,8 +54,7 @@ namespace RENVEVIA
             {
                 var modeConfig = this.GetModeConfig();
                 // Throws when no ConfigMode ancestor exists.
-                float bestTime = this.starsBestTimeConfig * modeConfig.TimeCoeffiecient;
-                return bestTime;
+                return this.starsBestTimeConfig * modeConfig.TimeCoeffiecient;
             }
         }
 
@@ -127,8 +126,7 @@ namespace RENVEVIA
 
         public void SetStarsBestTime(float time)
         {
-            float time2 = time * 1.4f;
-            this.starsBestTimeConfig = time2;
+            this.starsBestTimeConfig = time * 1.4f;
         }
 
         public object Clone(Config parentConfig)
@@ -150,8 +148,7 @@ namespace RENVEVIA
         public ConfigLevel GetNextLevel()
         {
             var modeConfig = this.GetModeConfig();
-            ConfigLevel nextLeveCf = modeConfig.GetNexLevel(this);
-            return nextLeveCf;
+            return modeConfig.GetNexLevel(this);
         }
 
         public void LoadFromPref(string pref)
@@ -182,8 +179,7 @@ namespace RENVEVIA
             {
                 return null;
             }
-            string str = string.Format("{0}{1};{2}", this.Id, Utils.EncodeBase36(this.time), Utils.EncodeBase36(this.taps));
-            return str;
+            return string.Format("{0}{1};{2}", this.Id, Utils.EncodeBase36(this.time), Utils.EncodeBase36(this.taps));
         }
 
         public bool IsDone()

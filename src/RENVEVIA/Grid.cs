@@ -238,8 +238,7 @@ namespace RENVEVIA
             var levelIndex = configLevel.ConfigImages.GetLevelIndex(configLevel);
             // Shortens the change time by up to 0.08 s as the level index nears the level count,
             // e.g. level 5 of 10 with base 0.25 gives 0.25 - 0.5 * 0.08 = 0.21.
-            var newTime = ImageChangeTime - (float)levelIndex / configLevel.ConfigImages.Levels.Count * 0.08f;
-            ImageChangeTime = newTime;
+            ImageChangeTime -= (float)levelIndex / configLevel.ConfigImages.Levels.Count * 0.08f;
 
             flipMode = configGrid.Shape.FlipMode;
             flipInGrid = flipMode != Shape.FlipMode.none;
@@ -349,7 +348,6 @@ namespace RENVEVIA
             var halfLengthSqr = hX * hX + hY * hY;
             var halfLength = Mathf.Sqrt(hX * hX + hY * hY);
             var bottomLeftPoint = new Vector3(-hX, -hY, 0);
-            var halfLength2 = bottomLeftPoint.magnitude;
 
             switch (showMode)
             {
@@ -1208,7 +1206,6 @@ namespace RENVEVIA
 
             // Clear
             shapes.ClearItems();
-            shapes = null;
 
             shapes = intShapes;
         }

@@ -56,8 +56,6 @@ namespace RENVEVIA
 		{
 			Dictionary<string, object> defaults = new Dictionary<string, object>();
 
-			string platform = GetPlatformSuffix();
-
 			defaults.Add("AppWantedVerion", AppWantedVerion);
 			defaults.Add("ServerConfigVersion", ServerConfigVersion);
 			defaults.Add("AdsMinSeconds", AdsMinSeconds);
@@ -68,9 +66,7 @@ namespace RENVEVIA
 		void RefreshValues()
 		{
 			FirebaseRemoteConfig.ActivateFetched();
-			ConfigInfo info = FirebaseRemoteConfig.Info;
 
-			string platform = GetPlatformSuffix();
 			AppWantedVerion = FirebaseRemoteConfig.GetValue("AppWantedVerion").StringValue;
 			ServerConfigVersion = (int)FirebaseRemoteConfig.GetValue("ServerConfigVersion").LongValue;
 			AdsMinSeconds = (int)FirebaseRemoteConfig.GetValue("AdsMinSeconds").LongValue;

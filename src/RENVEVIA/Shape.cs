@@ -815,8 +815,6 @@ namespace RENVEVIA
 				});
 			}
 
-			var cPos = transform.position;
-
 			return temp[0];
 		}
 

@@ -121,15 +121,11 @@ namespace TSP
 
             min = float.PositiveInfinity;
 
-            // To store the path
-            var path = new List<int>(V);
-
             for (int v1 = 0; v1 < V - 1; ++v1)
             {
                 // The final layer holds the single full set in row 0; adding the edge back to city
                 // 0 closes the tour.
                 float currentPathCost = A[(V - 2) % 2][0, v1] + edges[v1 + 1, 0];
-                path.Add((V - 2) % 2);
                 min = Math.Min(min, currentPathCost);
             }
 
@@ -169,7 +165,7 @@ namespace TSP
             using StreamReader sr = new StreamReader(args[0]);
             int vertices = int.Parse(sr.ReadLine());
             float[,] points = new float[vertices, 2];
-            string[] str = new string[2];
+            string[] str;
 
             //Reading points of graph  
             for (int i = 0; i < vertices; i++)

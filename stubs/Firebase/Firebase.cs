@@ -18,8 +18,6 @@ namespace Firebase
 
 namespace Firebase.RemoteConfig
 {
-	public class ConfigInfo { }
-
 	public struct ConfigValue
 	{
 		private readonly object value;
@@ -37,8 +35,6 @@ namespace Firebase.RemoteConfig
 	{
 		// Replaced whole, never changed: a fetch's continuation may read it on another thread.
 		private static Dictionary<string, object> values = new Dictionary<string, object>();
-
-		public static ConfigInfo Info { get; } = new ConfigInfo();
 
 		public static void SetDefaults(IDictionary<string, object> defaults) => values = new Dictionary<string, object>(defaults);
 

@@ -22,11 +22,7 @@ namespace GoogleMobileAds.Api
 
 	public class CustomNativeEventArgs : EventArgs { }
 
-	public class Reward : EventArgs
-	{
-		public string Type { get; set; }
-		public double Amount { get; set; }
-	}
+	public class Reward : EventArgs { }
 
 	public class InterstitialAd
 	{
@@ -95,7 +91,7 @@ namespace GoogleMobileAds.Api
 			Debug.Log("[AdMob] rewarded video");
 			Raise(OnAdOpening, EventArgs.Empty);
 			Raise(OnAdStarted, EventArgs.Empty);
-			Raise(OnAdRewarded, new Reward { Type = "reward", Amount = 1 });
+			Raise(OnAdRewarded, new Reward());
 			Raise(OnAdClosed, EventArgs.Empty);
 		}
 
