@@ -10,9 +10,6 @@ namespace RENVEVIA
         public const int smallVisions                      = 15;
         public const int normalVisions                     = 50;
         public const int bigVisions                        = 120;
-        /// <summary>
-        /// Equal to int.MaxValue, the largest count an int can hold.
-        /// </summary>
-        public const int unlimitedVisions                  = 2147483647;
+        public const int unlimitedVisions                  = int.MaxValue;
     }
 }

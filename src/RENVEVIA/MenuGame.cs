@@ -211,7 +211,7 @@ namespace RENVEVIA {
       configLevel = cfLevel;
       // Default dark grey, replaced by the image set's colour and then by the mode's colour; white
       // means "no override" at both levels.
-      cameraColor = new Color(0.196f, 0.196f, 0.196f);
+      cameraColor = DefaultColor;
       if (cfImages.Color != Color.white) {
         cameraColor = cfImages.Color;
       }

@@ -45,9 +45,8 @@ namespace RENVEVIA
             base.ShowWindow(closeCallback);
 
 
-            // These amounts must match the grants in OnItemPurchased: 15 and 50.
-            smallVisionText.text = "+" + Utils.GetNumber(15, 12);
-            normalVisionText.text = "+" + Utils.GetNumber(50, 12);
+            smallVisionText.text = "+" + Utils.GetNumber(GameValues.smallVisions, 12);
+            normalVisionText.text = "+" + Utils.GetNumber(GameValues.normalVisions, 12);
 
             MainToolbox.Ads.onRewaredVideo += OnRewardedVideoRewarded;
             MainToolbox.IAPManager.OnItemPurchased += OnItemPurchased;
@@ -128,21 +127,20 @@ namespace RENVEVIA
             switch(item)
             {
                 case IAPManager.ShopItems.vision_small:
-                    MainToolbox.PlayerInfo.FindHelpers += 15;
+                    MainToolbox.PlayerInfo.FindHelpers += GameValues.smallVisions;
                     break;
                 case IAPManager.ShopItems.vision_normal:
-                    MainToolbox.PlayerInfo.FindHelpers += 50;
+                    MainToolbox.PlayerInfo.FindHelpers += GameValues.normalVisions;
                     // Larger packs also turn ads off; the small pack leaves them on.
                     MainToolbox.Ads.AdsWanted = false;
                     break;
                 case IAPManager.ShopItems.vision_big:
-                    MainToolbox.PlayerInfo.FindHelpers += 120;
+                    MainToolbox.PlayerInfo.FindHelpers += GameValues.bigVisions;
                     MainToolbox.Ads.AdsWanted = false;
                     break;
                 case IAPManager.ShopItems.vision_unlimited:
-                    // Adding int.MaxValue to any positive count overflows to a negative value in
-                    // unchecked arithmetic; the infinity flag is what the display reads.
-                    MainToolbox.PlayerInfo.FindHelpers += int.MaxValue;
+                    // The infinity flag, not the count, is what the display reads.
+                    MainToolbox.PlayerInfo.FindHelpers += GameValues.unlimitedVisions;
                     MainToolbox.PlayerInfo.InfinityVisions = true;
                     MainToolbox.Ads.AdsWanted = false;
                     break;
