@@ -212,9 +212,9 @@ namespace RENVEVIA
 
 		private void PrepareRewardedVideo()
 		{
-			string adUnitId2 = Debug.isDebugBuild ? "ca-app-pub-3940256099942544/5224354917" : "YOUR_REWARDED_AD_UNIT_ID";
-			AdRequest request2 = new AdRequest.Builder().Build();
-			rewardedVideo.LoadAd(request2, adUnitId2);
+			string adUnitId = Debug.isDebugBuild ? "ca-app-pub-3940256099942544/5224354917" : "YOUR_REWARDED_AD_UNIT_ID";
+			AdRequest request = new AdRequest.Builder().Build();
+			rewardedVideo.LoadAd(request, adUnitId);
 		}
 
 		public void HandleRewardBasedVideoLoaded(object sender, EventArgs args)

@@ -25,7 +25,7 @@ namespace RENVEVIA
             watch.Stop ();
             // Holds whole milliseconds; the two-decimal formats therefore always print .00 for the
             // total.
-            float secs = watch.ElapsedMilliseconds;
+            float millis = watch.ElapsedMilliseconds;
 
             // The test count is shown only when more than one test ran.
             string cnt = (numTests > 1 ? Utils.GetNumber (numTests, 12) + " tests, " : string.Empty);
@@ -33,10 +33,10 @@ namespace RENVEVIA
             string msg = null;
             if (totalOnly)
                 msg = string.Format ("\"{0}\": {1} {2:0.00} ms total",
-                timerName, cnt, secs);
+                timerName, cnt, millis);
             else
                 msg = string.Format ("\"{0}\": {1}, {2:0.00} ms per test, {3:0.00} ms total",
-                timerName, cnt, secs / numTests, secs);
+                timerName, cnt, millis / numTests, millis);
 
             UnityEngine.Debug.Log ("#### " + msg);
             watch = null;

@@ -962,8 +962,8 @@ namespace RENVEVIA
             var rectBound = new Rect(0, 0, width, height);
             var halfSize = new Vector2(width * 0.5f, height * 0.5f);
 
-            var delaunay = new PoissonDiscSampler(width, height, minDist.magnitude);
-            var samples = delaunay.GetPoints();
+            var sampler = new PoissonDiscSampler(width, height, minDist.magnitude);
+            var samples = sampler.GetPoints();
             var voronoi = new Delaunay.Voronoi(samples, null, rectBound);
 
             int n = 0;

@@ -61,8 +61,8 @@ namespace RENVEVIA
     /// </summary>
     void FindButtonClick()
     {
-      var findsFounded = MainToolbox.PlayerInfo.FindHelpers;
-      if (findsFounded == 0)
+      var findHelpers = MainToolbox.PlayerInfo.FindHelpers;
+      if (findHelpers == 0)
       {
         menuGame.PauseButtonClick();
       }
@@ -70,8 +70,8 @@ namespace RENVEVIA
       {
         // Written back through the property so the stored count is updated before the panel text
         // is refreshed.
-        findsFounded--;
-        MainToolbox.PlayerInfo.FindHelpers = findsFounded;
+        findHelpers--;
+        MainToolbox.PlayerInfo.FindHelpers = findHelpers;
         RefreshInfo(false);
         menuGame.StartFindHelper();
 
@@ -98,21 +98,21 @@ namespace RENVEVIA
     /// </summary>
     public void RefreshInfo(bool onShow)
     {
-      var numFounded = MainToolbox.PlayerInfo.FindHelpers;
-      findText.text = Utils.GetNumber(numFounded, 12);
+      var findHelpers = MainToolbox.PlayerInfo.FindHelpers;
+      findText.text = Utils.GetNumber(findHelpers, 12);
 
       filmIcon.gameObject.SetActive(false);
 
       // In unlimited mode the infinity icon replaces the numeric counter.
-      var isunifity = MainToolbox.PlayerInfo.InfinityVisions;
-      infinityIcon.SetActive(isunifity);
-      findText.gameObject.SetActive(!isunifity);
+      var isInfinity = MainToolbox.PlayerInfo.InfinityVisions;
+      infinityIcon.SetActive(isInfinity);
+      findText.gameObject.SetActive(!isInfinity);
 
       if (onShow)
       {
         EnableButtons(true);
 
-        filmIcon.gameObject.SetActive(numFounded == 0);
+        filmIcon.gameObject.SetActive(findHelpers == 0);
         if (filmIcon.gameObject.activeSelf)
         {
           filmIcon.SetAlpha(1);

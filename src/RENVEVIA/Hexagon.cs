@@ -12,7 +12,7 @@ namespace RENVEVIA
         {
             // Stretches only Y, so scaleY other than 1 makes the hexagon taller or flatter while
             // its width stays at the radius.
-            Matrix4x4 translationMatrix = Matrix4x4.Scale(new Vector3(1f, scaleY, 1f));
+            Matrix4x4 scaleMatrix = Matrix4x4.Scale(new Vector3(1f, scaleY, 1f));
             buildPoints = new List<Vector3>(8);
 
             // Corners are 60 degrees apart, starting at 30 degrees from the Y axis. That puts the
@@ -24,7 +24,7 @@ namespace RENVEVIA
             {
                 float x = radius * Mathf.Sin((i * angle) + (angle * 0.5f));
                 float y = radius * Mathf.Cos((i * angle) + (angle * 0.5f));
-                Vector3 point = translationMatrix.MultiplyPoint(new Vector3(x, y, 0.0f));
+                Vector3 point = scaleMatrix.MultiplyPoint(new Vector3(x, y, 0.0f));
                 buildPoints.Add(point);
             }
 

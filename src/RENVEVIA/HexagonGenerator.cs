@@ -228,7 +228,7 @@ namespace RENVEVIA
                     Polygon pd2 = ShapeUtils.CreateShape<Polygon>(grid, parentIndex, "p2", parentObject, localPosition, flipMode);
                     pd2.GenerateShape(shapeList, new List<Vector3> { points[1], points[2], points[8], points[7] }, true);
 
-                    Polygon pd3 = ShapeUtils.CreateShape<Polygon>(grid, parentIndex, "this.parentIndex, p3", parentObject, localPosition, flipMode);
+                    Polygon pd3 = ShapeUtils.CreateShape<Polygon>(grid, parentIndex, "p3", parentObject, localPosition, flipMode);
                     pd3.GenerateShape(shapeList, new List<Vector3> { points[2], points[3], points[9], points[8] }, true);
 
                     Polygon pd4 = ShapeUtils.CreateShape<Polygon>(grid, parentIndex, "p4", parentObject, localPosition, flipMode);
@@ -318,14 +318,14 @@ namespace RENVEVIA
                     break;
             }
 
-            float angleToRadians = 2f * Mathf.PI / 6f;
+            float angleStep = 2f * Mathf.PI / 6f;
 
             for (int i = 0; i < 6; i++)
             {
                 // Sin is used for x and cos for y, starting at 30 degrees. Vertex 0 is (0.5,
                 // 0.866), vertex 1 is (1, 0), and the order runs clockwise from the upper right.
-                float sx = Mathf.Sin(i * angleToRadians + angleToRadians * 0.5f);
-                float cy = Mathf.Cos(i * angleToRadians + angleToRadians * 0.5f);
+                float sx = Mathf.Sin(i * angleStep + angleStep * 0.5f);
+                float cy = Mathf.Cos(i * angleStep + angleStep * 0.5f);
                 Vector3 point = new Vector3(sx, cy, 0f);
 
                 if (spin)
@@ -365,8 +365,8 @@ namespace RENVEVIA
                     {
                         // Same angles as the outer ring at half size, so inner point i+6 lines up
                         // with outer vertex i.
-                        float sx = 0.5f * Mathf.Sin(i * angleToRadians + angleToRadians * 0.5f);
-                        float cy = 0.5f * Mathf.Cos(i * angleToRadians + angleToRadians * 0.5f);
+                        float sx = 0.5f * Mathf.Sin(i * angleStep + angleStep * 0.5f);
+                        float cy = 0.5f * Mathf.Cos(i * angleStep + angleStep * 0.5f);
                         Vector3 point = new Vector3(sx, cy, 0f);
 
                         if (spin)
@@ -382,8 +382,8 @@ namespace RENVEVIA
                     {
                         // Angles (i+1)*60 degrees turn this half-size ring by 30 degrees. Point
                         // i+6 sits between outer vertices i and i+1.
-                        float sx = 0.5f * Mathf.Sin((i + 1) * angleToRadians);
-                        float cy = 0.5f * Mathf.Cos((i + 1) * angleToRadians);
+                        float sx = 0.5f * Mathf.Sin((i + 1) * angleStep);
+                        float cy = 0.5f * Mathf.Cos((i + 1) * angleStep);
                         Vector3 point = new Vector3(sx, cy, 0f);
 
                         if (spin)

@@ -269,7 +269,7 @@ namespace RENVEVIA {
     }
 
 
-    protected void FreeReviews() {
+    protected void FreePreviews() {
       for (int i = 0; i < 5; i++) {
         previewImages[i].sprite = null;
       }
@@ -284,7 +284,7 @@ namespace RENVEVIA {
       // asks for confirmation.
       if (preview.activeSelf) {
         base.BackButtonClick();
-        HidePreviews(FreeReviews);
+        HidePreviews(FreePreviews);
       } else {
         GameRunning = false;
         grid.Pause(true);

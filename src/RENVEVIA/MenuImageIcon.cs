@@ -70,12 +70,12 @@ namespace RENVEVIA {
       infoText.text = Utils.GetProgressInfoText(donePercent, done, numLevels);
       // Each level can give up to three stars, so the star fill is total stars over three times
       // the level count; 4 levels with 6 stars gives 0.5.
-      int maxLevels = numLevels * 3;
+      int maxStars = numLevels * 3;
       int numStars = 0;
       for (int i = 0; i < numLevels; i++) {
         numStars += configImages.Levels[i].Stars;
       }
-      float progress = (float)numStars / maxLevels;
+      float progress = (float)numStars / maxStars;
       starImage.fillAmount = progress;
       return seq;
     }

@@ -13,12 +13,12 @@ namespace RENVEVIA
             buildPoints = new List<Vector3>(4) { new Vector3(-0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0),
                 new Vector3(0.5f, 0.5f, 0), new Vector3(0.5f, -0.5f, 0) };
 
-            Matrix4x4 translationMatrix = Matrix4x4.Scale(new Vector3(sizeX, sizeY, 1f));
+            Matrix4x4 scaleMatrix = Matrix4x4.Scale(new Vector3(sizeX, sizeY, 1f));
             Mesh mesh = CreateMesh();
 
             for (int i = 0; i < buildPoints.Count; i++)
             {
-                buildPoints[i] = translationMatrix.MultiplyPoint(buildPoints[i]);
+                buildPoints[i] = scaleMatrix.MultiplyPoint(buildPoints[i]);
             }
             mesh.SetVertices(buildPoints);
             // Two triangles sharing the 0-2 diagonal. With this corner order, the winding is

@@ -95,7 +95,7 @@ namespace RENVEVIA
 
 					float half = GameController.ImageHalfSizeX;
 					float negHalf = -half;
-					float scale = GameController.ImageSizeX;
+					float width = GameController.ImageSizeX;
 
 					transform.Translate(grid.MoveSpeed * Time.deltaTime, 0f, 0f);
 
@@ -112,7 +112,7 @@ namespace RENVEVIA
 						// keeping how far it has moved since activation. With ImageSizeX 10,
 						// startScale 1, activate x 0 and current x 8, the new x is 0 - 10 + 8 - 10
 						// = -12.
-						transform.localPosition = new Vector3(ActivateLocalPosition.x - scale + diff - grid.startScale * scale, pos.y, pos.z);
+						transform.localPosition = new Vector3(ActivateLocalPosition.x - width + diff - grid.startScale * width, pos.y, pos.z);
 					}
 
 					// 3 is outside the 0..1 and -1..0 ranges below, so the shader gets a value no
@@ -171,9 +171,9 @@ namespace RENVEVIA
 
 		protected Mesh CreateMesh()
 		{
-			MeshFilter mr = gameObject.AddComponent<MeshFilter>();
+			MeshFilter meshFilter = gameObject.AddComponent<MeshFilter>();
 			meshRenderer = gameObject.AddComponent<MeshRenderer>();
-			Mesh mesh = mr.mesh;
+			Mesh mesh = meshFilter.mesh;
 			mesh.Clear();
 			return mesh;
 		}
@@ -414,12 +414,12 @@ namespace RENVEVIA
 			var halfX = GameController.ImageHalfSizeX;
 			var halfY = GameController.ImageHalfSizeY;
 
-			var negHalfX = halfX + 0.001f;
-			var negHalfY = halfY + 0.001f;
+			var boundX = halfX + 0.001f;
+			var boundY = halfY + 0.001f;
 
 			// Inclusive and widened by 0.001, so points lying on the border count as inside.
 			// PointInGridInner is the strict version.
-			return point.x >= -negHalfX && point.x <= negHalfX && point.y >= -negHalfY && point.y <= negHalfY;
+			return point.x >= -boundX && point.x <= boundX && point.y >= -boundY && point.y <= boundY;
 		}
 
 		protected bool PointInGridInner(Vector3 point)
@@ -427,10 +427,10 @@ namespace RENVEVIA
 			var halfX = GameController.ImageHalfSizeX;
 			var halfY = GameController.ImageHalfSizeY;
 
-			var negHalfX = halfX + 0.001f;
-			var negHalfY = halfY + 0.001f;
+			var boundX = halfX + 0.001f;
+			var boundY = halfY + 0.001f;
 
-			return point.x > -negHalfX && point.x < negHalfX && point.y > -negHalfY && point.y < negHalfY;
+			return point.x > -boundX && point.x < boundX && point.y > -boundY && point.y < boundY;
 		}
 
 		protected void SetGenerics(List<Shape> shapeList, Mesh mesh)
@@ -595,12 +595,12 @@ namespace RENVEVIA
 			meshRenderer.SetPropertyBlock(MaterialPropertyBlock);
 		}
 
-		public Tweener AnimateAlpha(float from, float to, float time, float delay, TweenCallback onOone = null)
+		public Tweener AnimateAlpha(float from, float to, float time, float delay, TweenCallback onDone = null)
 		{
 			return DOTween.To(() => { return from; }, (a) =>
 			{
 				SetAlpha(a);
-			}, to, time).SetDelay(delay).OnComplete(onOone);
+			}, to, time).SetDelay(delay).OnComplete(onDone);
 		}
 
 		private bool changingImage;

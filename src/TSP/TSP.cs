@@ -159,7 +159,7 @@ namespace TSP
 
         private static void Main(string[] args)
         {
-            DateTime Start = DateTime.UtcNow;
+            DateTime start = DateTime.UtcNow;
             // Input is the vertex count on the first line, then one "x y" pair per line, with a dot
             // as the decimal point whatever the culture.
             using StreamReader sr = new StreamReader(args[0]);
@@ -181,7 +181,7 @@ namespace TSP
             float cost = DP.Dynamic();
 
             Console.WriteLine(cost);
-            TimeSpan dt = DateTime.UtcNow - Start;
+            TimeSpan dt = DateTime.UtcNow - start;
             Console.WriteLine(dt.TotalMilliseconds);
         }
     }
