@@ -583,8 +583,8 @@ namespace RENVEVIA
             }
         }
 
-        /// <summary> ActivateGrid shape in? random order. Interactable lates.</summary>
-        /// <param name="random"> true = random order, false || == path order</param>
+        /// <summary> Shows the next shape in random or path order; it becomes interactable once faded in.</summary>
+        /// <param name="random"> true = random order, false = path order</param>
         private Sequence ShowNextShape(bool random, float delay, TweenCallback doneCallback)
         {
             if (orderList.Count == 0)
@@ -675,7 +675,7 @@ namespace RENVEVIA
         /// <summary>
         /// Choose proper method to generate map.
         /// </summary>
-        /// <param name="type">Progress mode type.</param>
+        /// <param name="type">Grid type.</param>
         /// <param name="divideNum">Count how many times will division occur  </param>
         public void Generate(GridType type, int divideNum, bool divideToTriangles)
         {

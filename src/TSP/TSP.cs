@@ -31,7 +31,7 @@ namespace TSP
             setSize = (int)Math.Pow(2, V - 1);
             // S[mask] is the row of that mask inside the table of sets with the same cardinality.
             S = new int[setSize];                // to find row where set A was stored
-            sets = new int[V - 1][];            // bySet[2] has all sets of cardinality 2
+            sets = new int[V - 1][];            // sets[1] has all sets of cardinality 2
             cardCount = new int[V - 1];
 
             // Only two layers are kept, cardinality k and k-1, chosen by k % 2, so memory stays
