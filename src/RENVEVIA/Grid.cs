@@ -1053,15 +1053,15 @@ namespace RENVEVIA
             var xInner = 1.5f * actStepx;
             var yInner = Mathf.Sqrt(3) * actStepx * newHeight;
 
-            for (int N = 1; N < n; N++)
+            for (int ring = 1; ring < n; ring++)
             {
-                for (int X = -N; X <= N; X++)
-                    for (int Y = -N; Y <= N; Y++)
-                        for (int Z = -N; Z <= N; Z++)
+                for (int X = -ring; X <= ring; X++)
+                    for (int Y = -ring; Y <= ring; Y++)
+                        for (int Z = -ring; Z <= ring; Z++)
                         {
-                            // Cube coordinates on ring N have |X|+|Y|+|Z| = 2N and sum to 0; this
-                            // test picks exactly that ring's cells.
-                            if (Mathf.Abs(X) + Mathf.Abs(Y) + Mathf.Abs(Z) == N * 2 && X + Y + Z == 0)
+                            // Cube coordinates on a ring have |X|+|Y|+|Z| = 2 * ring and sum to 0;
+                            // this test picks exactly that ring's cells.
+                            if (Mathf.Abs(X) + Mathf.Abs(Y) + Mathf.Abs(Z) == ring * 2 && X + Y + Z == 0)
                             {
                                 // Because of operator order this is X + ((2Z) & 1) / 2, and (2Z) &
                                 // 1 is always 0, so hCol equals X.
@@ -1308,9 +1308,9 @@ namespace RENVEVIA
                         }
                     }
 
-                    bool test = orderList.Count == shapes.Count;
-                    var color = test ? "blue" : "red";
-                    Debug.LogFormat(string.Format("<b><color={0}>#### PATH CORRECT: {1}, tries: {2}, shapes: {3}</color></b>", color, test, triesMax, shapes.Count));
+                    bool pathCorrect = orderList.Count == shapes.Count;
+                    var color = pathCorrect ? "blue" : "red";
+                    Debug.LogFormat(string.Format("<b><color={0}>#### PATH CORRECT: {1}, tries: {2}, shapes: {3}</color></b>", color, pathCorrect, triesMax, shapes.Count));
                 }
                 // correct path not always work, use basic order then
                 if (orderList.Count != shapes.Count)
