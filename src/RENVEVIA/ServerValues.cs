@@ -35,23 +35,6 @@ namespace RENVEVIA
 			});
 		}
 
-		string GetPlatformSuffix()
-		{
-			string platform = string.Empty;
-			switch (Application.platform)
-			{
-				case RuntimePlatform.Android:
-						platform = "_android";
-					break;
-
-				case RuntimePlatform.IPhonePlayer:
-						platform = "_ios";
-					break;
-			}
-
-			return platform;
-		}
-
 		void SetDefaults()
 		{
 			Dictionary<string, object> defaults = new Dictionary<string, object>();

@@ -180,12 +180,9 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer }
-
     public static class Application
     {
         public static string version => "1.0";
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = -1;
         public static string persistentDataPath => Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify),
